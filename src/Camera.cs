@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
-using Peldaro.Sprite_Management;
-using myNameSpaceHUD;
 using Peldaro.Gameplay;
 using Peldaro.Tools;
 using Peldaro.Procedural_Graphics;

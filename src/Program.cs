@@ -1,5 +1,4 @@
 #region Using Statements
-using System.Windows.Forms;
 #endregion
 
 namespace Peldaro

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Peldaro.Cinematic;
 using Peldaro.Gameplay;
 using Peldaro.Tools;
 
@@ -142,7 +141,7 @@ namespace Peldaro.AI
                     ShadowBonus tempBonus = null;
                     foreach (var bonus in myself.Game.myWorld.myLevel.allBonus)
                     {
-                        if (bonus.stateBonus == ShadowBonus.BonusState.Idle)
+                        if (bonus.stateBonus == ShadowBonus.BonusState.InWorld)
                         {
                             templenght = (myself.GetPosition() - bonus.GetCenter()).Length();
                             if (templenght < lenght)
@@ -229,7 +228,7 @@ namespace Peldaro.AI
                 // Once the target bonus stops being idle, the enemy goes back to waiting and picks
                 // again.
                 if (this.shadowBonusGoingTo != null &&
-                    this.shadowBonusGoingTo.stateBonus == ShadowBonus.BonusState.Idle)
+                    this.shadowBonusGoingTo.stateBonus == ShadowBonus.BonusState.InWorld)
                 {
                     this.timeTurnCurrent += elapsedTime.ElapsedRealTime;
                     float Percent = (float)(timeTurnCurrent.TotalMilliseconds / timeToTurn.TotalMilliseconds);
@@ -283,7 +282,7 @@ namespace Peldaro.AI
 
             foreach (var bonus in myself.Game.myWorld.myLevel.allBonus)
             {
-                if (bonus.stateBonus == ShadowBonus.BonusState.Idle)
+                if (bonus.stateBonus == ShadowBonus.BonusState.InWorld)
                 {
                     lenght = (myself.GetPosition() - bonus.GetCenter()).Length();
                     if (lenght < viewDistance)

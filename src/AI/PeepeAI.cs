@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Peldaro.Ennemies;
 using Peldaro.Tools;
-using Peldaro.Resources;
 using Peldaro.Gameplay;
 
 namespace Peldaro.AI

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Peldaro.Gameplay;
 using Peldaro.Tools;
-using DPSF;
 using Peldaro.Ennemies;
 
 namespace Peldaro.AI

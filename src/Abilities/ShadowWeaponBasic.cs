@@ -52,7 +52,7 @@ namespace Peldaro.Abilities
                 ShootDirection = shipInput.rightStick;
                 // Stick length is at most about 1, so with a modifier of 1 the strength lies
                 // roughly in 0 to 1.
-                float StrengthFromInput = ShootDirection.Length() * abilityOwner.shadowModifier;
+                float StrengthFromInput = ShootDirection.Length() * ((SpaceShip)abilityOwner).shadowModifier;
                 
                 // Firing stops once the gauge is at 5 or below, so a nearly empty gauge never
                 // reaches zero by shooting alone.
@@ -90,7 +90,7 @@ namespace Peldaro.Abilities
 
         public void ShootShadows(Vector2 Direction, float strengthFromInput)
         {
-            Vector3 ShootingPoint = abilityOwner.GetShootingPoint();
+            Vector3 ShootingPoint = ((SpaceShip)abilityOwner).GetShootingPoint();
 
             Vector2 NewPosition = new Vector2(ShootingPoint.X + Direction.X, ShootingPoint.Y + Direction.Y);
             // Node size is strength times 0.06, so a full stick gives 0.06.
@@ -99,7 +99,7 @@ namespace Peldaro.Abilities
 
         public void ShootShadowsMedium(Vector2 Direction, float strengthFromInput)
         {
-            Vector3 ShootingPoint = abilityOwner.GetShootingPoint();
+            Vector3 ShootingPoint = ((SpaceShip)abilityOwner).GetShootingPoint();
 
             Vector2 NewPosition = new Vector2(ShootingPoint.X + Direction.X, ShootingPoint.Y + Direction.Y);
             // Nodes are stepped along the raw stick vector, so a weaker stick also packs them
@@ -112,7 +112,7 @@ namespace Peldaro.Abilities
 
         public void ShootShadowsHigh(Vector2 Direction, float strengthFromInput)
         {
-            Vector3 ShootingPoint = abilityOwner.GetShootingPoint();
+            Vector3 ShootingPoint = ((SpaceShip)abilityOwner).GetShootingPoint();
 
             Vector2 NewPosition = new Vector2(ShootingPoint.X + Direction.X, ShootingPoint.Y + Direction.Y);
             Vector2 NewPosition2 = new Vector2(ShootingPoint.X + 2 * Direction.X, ShootingPoint.Y + 2 * Direction.Y);

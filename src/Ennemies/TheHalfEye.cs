@@ -196,7 +196,7 @@ namespace Peldaro.Ennemies
             Angle = Angle + Speed * 20 * (float)elapsedTime.ElapsedRealTime.TotalSeconds;
             SetRotation(-(float)Math.PI / 2, 0, Angle);
 
-            foreach (Contestant p in EnnemyBasic.Game.myWorld)
+            foreach (Contestant p in Game.myWorld)
             {
                 if (p.isStealth == false)
                 {

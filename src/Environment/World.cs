@@ -8,7 +8,6 @@ using Peldaro.Procedural_Graphics;
 using Peldaro.Levels;
 using Peldaro.Tools;
 using Peldaro.Abilities;
-using Peldaro.Resourcing;
 using Peldaro.Ennemies;
 
 namespace Peldaro.Environment

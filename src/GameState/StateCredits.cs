@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Peldaro.PostProcess;
 using Peldaro.Tools;
 
 namespace Peldaro.GameState
@@ -93,7 +94,7 @@ namespace Peldaro.GameState
             {
                 // Input is ignored until the fade reaches Set, so A cannot skip a page while the
                 // fade is still running.
-                if (Game.scatteringSettings.myState == ScatteringSettings.ScatteringState.Set)
+                if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     myState = CreditsState.Normal1;
                 }

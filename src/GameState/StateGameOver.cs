@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Peldaro.PostProcess;
 
 namespace Peldaro.GameState
 {
@@ -105,7 +106,7 @@ namespace Peldaro.GameState
                    }
                    else if (myState == GameOverState.Appearing)
                    {
-                       if (Game.scatteringSettings.myState == global::Peldaro.ScatteringSettings.ScrState.Still)
+                       if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                        {
                            myState = GameOverState.TrialQuit;
                        }

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Peldaro.GUI;
+using Peldaro.PostProcess;
 
 namespace Peldaro.GameState
 {
@@ -152,7 +153,7 @@ namespace Peldaro.GameState
                     SetAllAlpha(1.0f);
                 }
                 // Leaving Appearing waits on the shader reaching Still, not on the timer above.
-                if (Game.scatteringSettings.myState == Shaders.Shader_Parameters.SettingState.Still)
+                if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     myState = StateMain.Normal;
 
             }
@@ -162,7 +163,7 @@ namespace Peldaro.GameState
                 // the two parameter sets alternate, each lasting its own four second duration.
                 if (myNormalState == NormalState.SwitchingToInversed)
                 {
-                    if (Game.scatteringSettings.myState == Shaders.Shader_Parameters.SettingState.Still)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         Game.scatteringSettings.ChangeShaderParametersSlowly(0.55f, 0.15f, 0.85f, 0.1f, timeSwitchNormal);
                         myNormalState = NormalState.SwitchingToNormal;
@@ -174,7 +175,7 @@ namespace Peldaro.GameState
                 }
                 else if(myNormalState == NormalState.SwitchingToNormal)
                 {
-                    if (Game.scatteringSettings.myState == Shaders.Shader_Parameters.SettingState.Still)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         Game.scatteringSettings.ChangeShaderParametersSlowly(0.55f, -0.1f, 0.85f, 0.1f, timeSwitchInversed);
                         myNormalState = NormalState.SwitchingToInversed;

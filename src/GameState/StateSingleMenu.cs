@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Peldaro.GUI;
+using Peldaro.PostProcess;
 
 namespace Peldaro.GameState
 {
@@ -267,7 +268,7 @@ namespace Peldaro.GameState
                 case StateMain.Appearing:
                     // Waits for the shader to report that it has finished before accepting input,
                     // so B is ignored while the menu is still fading in.
-                    if (Game.scatteringSettings.myState == ScatteringState.FinalHypergodAllDone)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         myState = StateMain.Normal;
                     }
@@ -282,7 +283,7 @@ namespace Peldaro.GameState
                     switch (myNormalState)
                     {
                         case NormalState.SwitchingToInversed:
-                            if (Game.scatteringSettings.myState == ScatteringState.FinalHypergodAllDone)
+                            if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                             {
                                 // The target values match the initial fade, with the second
                                 // parameter at 0.15. The next branch swaps it to -0.1, which makes
@@ -292,7 +293,7 @@ namespace Peldaro.GameState
                             }
                             break;
                         case NormalState.SwitchingToNormal:
-                            if (Game.scatteringSettings.myState == ScatteringState.FinalHypergodAllDone)
+                            if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                             {
                                 Game.scatteringSettings.ChangeShaderParametersSlowly(0.55f, -0.1f, 0.85f, 0.1f, timeSwitchInversed);
                                 myNormalState = NormalState.SwitchingToInversed;

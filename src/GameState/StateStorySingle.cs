@@ -4,11 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using JigLibX.Math;
-using JigLibX.Collision;
-using JigLibX.Physics;
-using JigLibX.Geometry;
-using JigLibX.Utils;
 
 namespace Peldaro.GameState
 {

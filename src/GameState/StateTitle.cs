@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
+using Peldaro.PostProcess;
 using Peldaro.Tools;
 
 namespace Peldaro.GameState
@@ -112,7 +112,7 @@ namespace Peldaro.GameState
             }
             else if (myState == TitleState.FromParadiseToBallet)
             {
-                if (Game.scatteringSettings.myState == ScatteringSettings.State.Normal)
+                if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     myState = TitleState.BalletOfLightsAndShadows;
                     // Reset so the Appearing phase counts from zero for the fade-in of Continue.
@@ -124,7 +124,7 @@ namespace Peldaro.GameState
             {
                 if (myBalletState == BalletState.Appearing)
                 {
-                    if (Game.scatteringSettings.myState == ScatteringSettings.State.Normal)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         timeSinceBegin += elapsedTime.ElapsedGameTime;
                         // After 0.3 s of Appearing, the Continue fade-in is complete and the light
@@ -140,7 +140,7 @@ namespace Peldaro.GameState
                 {
                     // SwitchingToLighty and SwitchingBackToNormal swap with each other every time
                     // a shader change ends, giving an endless pulse.
-                    if (Game.scatteringSettings.myState == ScatteringSettings.State.Normal)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         myBalletState = BalletState.SwitchingToLighty;
                         Game.scatteringSettings.ChangeShaderParameters(0.87f, 0.08f, 0.87f, 0.03f, timeBalletSwitch);
@@ -162,7 +162,7 @@ namespace Peldaro.GameState
                 }
                 else if (myBalletState == BalletState.SwitchingToLighty)
                 {
-                    if (Game.scatteringSettings.myState == ScatteringSettings.State.Normal)
+                    if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     {
                         myBalletState = BalletState.SwitchingBackToNormal;
                         Game.scatteringSettings.ChangeShaderParameters(0.55f, 0.1f, 0.85f, 0.1f, timeBalletSwitch);
@@ -181,7 +181,7 @@ namespace Peldaro.GameState
             }
             else if (myState == TitleState.FromBalletToWhite)
             {
-                if (Game.scatteringSettings.myState == ScatteringSettings.State.Normal)
+                if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     // Trial mode goes to the trial intro instead of the main menu.
                     if (Guide.IsTrialMode)

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Peldaro.Tools;
 using Peldaro.Gameplay;
-using Peldaro.HUD_interface;
 using Peldaro.Procedural_Graphics;
 
 

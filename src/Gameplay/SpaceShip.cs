@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Procedural_Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Graphics.PackedVector;
 
 namespace Peldaro.Gameplay
 {

@@ -114,7 +114,7 @@ namespace Peldaro.Levels
             base.Update(elapsedTime);
 
             // Creatures stay frozen while the menu or the fading instructions are shown.
-            if (myState != LevelState.MainMenu && myState != LevelState.InstructionsFading)
+            if (myState != LevelState.LevelStarting && myState != LevelState.InstructionsFading)
             {
                 foreach (BasicRynth rynth in allRynths)
                 {

@@ -6,11 +6,9 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using Peldaro.Gameplay;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Ennemies;
-using Peldaro.Na_ve;
 using Peldaro.Procedural_Graphics;
 using Peldaro.Tools;
 

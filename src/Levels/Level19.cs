@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Qoden.Math;
 
 namespace Peldaro.Levels
 {
@@ -13,8 +12,8 @@ namespace Peldaro.Levels
     /// </summary>
     public class Level19 : LevelBase
     {
-               public List<Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<Peldaro.Gameplay.Rynth.BasicRynth>();
-               public List<Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<Peldaro.Ennemies.TheHalfEye>();
+               public List<global::Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<global::Peldaro.Gameplay.Rynth.BasicRynth>();
+               public List<global::Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<global::Peldaro.Ennemies.TheHalfEye>();
                
         public Level19(Peldaro in_game) : base(in_game)
         {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Qoden.Math;
 
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
@@ -13,8 +12,8 @@ namespace Peldaro.Levels
     public class Level2 : LevelBase
     {
 
-        public List<Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<Peldaro.Gameplay.Rynth.BasicRynth>();
-        public List<Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<Peldaro.Ennemies.TheHalfEye>();
+        public List<global::Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<global::Peldaro.Gameplay.Rynth.BasicRynth>();
+        public List<global::Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<global::Peldaro.Ennemies.TheHalfEye>();
 
                public Level2( Peldaro in_game) : base(in_game)
         {

@@ -7,16 +7,11 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Gameplay;
 using Peldaro.Ennemies;
 
-using JigLibX.Geometry;
-using JigLibX.Collision;
-using JigLibX.Physics;
-using JigLibX.Math;
 
 namespace Peldaro.Levels
 {

@@ -8,12 +8,10 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Media;
 
 using Peldaro.Gameplay;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Ennemies;
-using Peldaro.Rendering;
 
 namespace Peldaro.Levels
 {

@@ -4,9 +4,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Peldaro.Graphismes;
 using Peldaro.Gameplay;
-using Peldaro.Saving;
 using Peldaro.Ennemies;
 using Peldaro.Gameplay.Rynth;
 

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Peldaro.Gameplay;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Ennemies;
+using Peldaro.GameState;
 using System;
 using System.Collections.Generic;
 

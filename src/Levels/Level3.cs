@@ -6,9 +6,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 
-using Peldaro.Raytrace;
 using Peldaro.Gameplay;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Ennemies;

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Peldaro;
 using Peldaro.Ennemies;
-using Peldaro.Resourcing;
 
 namespace Peldaro.Levels
 {

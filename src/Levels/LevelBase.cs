@@ -7,6 +7,7 @@ using Peldaro.Environment;
 using Peldaro.GameState;
 using Peldaro.Gameplay;
 using Peldaro.Gameplay.Rynth;
+using Peldaro.PostProcess;
 using Peldaro.Ennemies;
 using Peldaro.Procedural_Graphics;
 using Peldaro.Tools;
@@ -907,7 +908,7 @@ namespace Peldaro.Levels
             // - Fade level Instructions and text and continue START
             if (myState == LevelState.InstructionsFading)
             {
-                if (myGame.scatteringSettings.myState == ScatteringSettings.ScatteringState.Normal)
+                if (myGame.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     myState = LevelState.CameraShowingLevel;
                 }
@@ -1014,7 +1015,7 @@ namespace Peldaro.Levels
 
             if (myState == LevelState.LevelFadingToWhiteStep1)
             {
-                if (myGame.scatteringSettings.myState == ScatteringSettings.ScatteringState.Normal)
+                if (myGame.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     myState = LevelBase.LevelState.LevelFadingToWhiteStep2;
                     myGame.scatteringSettings.ChangeShaderParameters(myGame.scatteringSettings.baseExposure,
@@ -1030,7 +1031,7 @@ namespace Peldaro.Levels
             }
             if (myState == LevelState.LevelFadingToWhiteStep2)
             {
-                if (myGame.scatteringSettings.myState == ScatteringSettings.ScatteringState.Normal)
+                if (myGame.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {
                     if (myFadeState == LevelBase.FadeState.FadeToStartNormal)
                     {

@@ -3,11 +3,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 
-using Peldaro.UI; 
 using Peldaro.Tools;
 using Peldaro.Gameplay;
-using Peldaro.Screens;
-using Peldaro.Gameplay.Elements;
 using Peldaro.Gameplay.Rynth;
 using Peldaro.Ennemies;
 

@@ -5,12 +5,10 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 
 using Peldaro.Gameplay;
 using Peldaro.Particles;
 using Peldaro.Ennemies;
-using Peldaro.Scene;
 
 namespace Peldaro.Levels
 {    

@@ -5,13 +5,10 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using Peldaro.Ennemies;
 using Peldaro.Gameplay;
 
-using Peldaro.Menu;
 
-using Peldaro.Original_Levels;
 
 using Peldaro.Gameplay.Rynth;
 

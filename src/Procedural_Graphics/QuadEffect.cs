@@ -28,7 +28,7 @@ namespace Peldaro.Procedural_Graphics
         public Microsoft.Xna.Framework.Graphics.Color baseColor;
 
         private GraphicsDevice _graphics;
-        public Peldaro.Tools.PrimitiveTextureBatch myPrimitiveBatch;
+        public global::Peldaro.Tools.PrimitiveTextureBatch myPrimitiveBatch;
 
         /// <summary>
         /// Position and Texture coordinates
@@ -142,7 +142,7 @@ namespace Peldaro.Procedural_Graphics
             // batch.
             this.shaderEffect = in_game.Content.Load<Effect>("PostProcess/SimpleTexture");
             this._graphics = in_game.GraphicsDevice;
-            this.myPrimitiveBatch = new Peldaro.Tools.PrimitiveTextureBatch(in_game, this.shaderEffect);
+            this.myPrimitiveBatch = new global::Peldaro.Tools.PrimitiveTextureBatch(in_game, this.shaderEffect);
         }
 
         public void SetPosition(Position in_NewPosition)

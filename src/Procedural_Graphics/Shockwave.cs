@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Peldaro;
-using Peldaro.Sound;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

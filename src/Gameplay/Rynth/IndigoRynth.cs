@@ -4,10 +4,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Media;
 
-using Peldaro.Rendering;
-using Peldaro.Rendering.Text;
 using Peldaro.Levels;
 using Peldaro.Ennemies;
 using Peldaro.Abilities;

@@ -4,7 +4,6 @@ using System.Linq;
 using Peldaro.Tools;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Peldaro.Gameplay.Equipments;
 using Microsoft.Xna.Framework.Audio;
 using Peldaro.Procedural_Graphics;
 using Peldaro.Environment;
