@@ -1,0 +1,20 @@
+using Xunit;
+
+namespace Peldaro.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void TitleLeadsToTheTrialIntroOnA()
+        {
+            using (GameRun run = new GameRun("wait 700;A;wait 300;quit"))
+            {
+                string screen = run.ToEnd().Screen;
+                int presents = screen.IndexOf("Images/IxbeNiaPresents");
+                int title = screen.IndexOf("Images/Title, Images/ContinueAlone");
+                int intro = screen.IndexOf("Images/TrialPresentation");
+                Assert.True(presents >= 0 && presents < title && title < intro, screen);
+            }
+        }
+    }
+}
