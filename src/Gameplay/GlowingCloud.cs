@@ -427,6 +427,7 @@ namespace Peldaro.Gameplay
             Position = position;
             Size = size;
             wantedSize = Size;
+            MaxLife = baseCloudMaxLife;
             if (zoneSpawning != null)
             {
                 if (zoneSpawning.DifficultyLevel >= 0.5f)
@@ -437,8 +438,6 @@ namespace Peldaro.Gameplay
                     MaxLife = 120f;
             }
 
-            MaxLife = baseCloudMaxLife;
-            
             Life = MaxLife;
             
             squishFactor = in_SquishFactor;

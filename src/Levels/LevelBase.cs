@@ -1084,8 +1084,9 @@ namespace Peldaro.Levels
                 // Start next level
                 if (GameStateManager.Get().IsAnyPlayerPressed(Buttons.A))
                 {
-                    // The post-game screens run as a chain: trial notice, then score, then the
-                    // death sheet with the high-score list, then back to LevelStarting.
+                    // The post-game screens run as a chain, one A press a screen: trial notice,
+                    // then score, then the death sheet with the high-score list, then back to
+                    // LevelStarting.
                     myState = LevelState.DisplayScoreAndWaitInput;
                 }
                 else if (GameStateManager.Get().IsAnyPlayerPressed(Buttons.X))
@@ -1107,7 +1108,7 @@ namespace Peldaro.Levels
                     StateSingleMenu.Get().GetFocus();
                 }
             }
-            if (myState == LevelState.DisplayScoreAndWaitInput)
+            else if (myState == LevelState.DisplayScoreAndWaitInput)
             {
                 // Start next level
                 if (GameStateManager.Get().IsAnyPlayerPressed(Buttons.A))

@@ -80,6 +80,7 @@ namespace Peldaro.Levels
             nbPoints = 0;
             pointsBonusExpo = 1.055f;
             
+            timeCurrentPhase = TimeSpan.Zero;
             difficultyCurrent= DifficultyLevel.DifficultyPhase1;
             BuildHDLevel();
 

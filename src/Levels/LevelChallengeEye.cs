@@ -51,6 +51,7 @@ namespace Peldaro.Levels
 			nbPoints = 0f;
 			pointsBonusExpo = 1.09f;
 			
+			timeCurrentPhase = TimeSpan.Zero;
 			difficultyCurrent = DifficultyLevel.DifficultyPhase1;
 			timePhase1 = TimeSpan.FromSeconds(15);
 			timePhase2 = TimeSpan.FromSeconds(15);

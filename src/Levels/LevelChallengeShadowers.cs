@@ -89,6 +89,7 @@ namespace Peldaro.Levels
             nbBonusTaken = 1;
             nbPoints = 0;
             pointsBonusExpo = 1.06f;
+            timeCurrentPhase = TimeSpan.Zero;
             difficultyCurrent = DifficultyLevel.DifficultyPhase1;
             timePhase1 = TimeSpan.FromSeconds(15);
             timePhase2 = TimeSpan.FromSeconds(15);

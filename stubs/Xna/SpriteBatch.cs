@@ -32,6 +32,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public SpriteBatch(GraphicsDevice graphicsDevice) { }
 
+        /// <summary>A string in quotes, its line breaks written \n so the screen stays one line.</summary>
+        static string Quoted(string text)
+        {
+            return "\"" + text.Replace("\r", "").Replace("\n", "\\n") + "\"";
+        }
+
         public void Begin() { }
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { }
         public void End() { }
@@ -54,13 +60,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color)
         {
-            screen.Add("\"" + text + "\"");
+            screen.Add(Quoted(text));
         }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation,
             Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
-            screen.Add("\"" + text + "\"");
+            screen.Add(Quoted(text));
         }
     }
 }
