@@ -33,6 +33,7 @@ namespace Peldaro.Tests
             if (Directory.Exists(SaveFolder))
                 Directory.Delete(SaveFolder, true);
             Guide.IsTrialMode = !paid;
+            PadCommands.sticks = new GamePadThumbSticks();
             StorageDevice.Root = SaveFolder;
             Console.SetOut(output);
             Game = new global::Peldaro.Peldaro();
