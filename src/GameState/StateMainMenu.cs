@@ -150,7 +150,7 @@ namespace Peldaro.GameState
                 t *= t;
                 if (t >= 0.0f && t <= 1.0f)
                 {
-                    SetAllAlpha(1.0f);
+                    SetAllAlpha(t);
                 }
                 // Leaving Appearing waits on the shader reaching Still, not on the timer above.
                 if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)

@@ -210,8 +210,8 @@ namespace Peldaro.Tools
             List<ScoreInfo> scoreList = GetScoreListFromChallenge(challengeType);
 
             // Classification compares against the list before the new entry is added. Ties do not
-            // beat an entry, and the list length is not consulted. With fewer than maxScore
-            // entries, a score not above the last one is NoRecord but is still kept.
+            // beat an entry. With fewer than maxScore entries, every score is kept, so any score
+            // that is not the top one is in the top five.
             latestScore = newScore;
             if (scoreList.Count > 0)
             {
@@ -219,7 +219,7 @@ namespace Peldaro.Tools
                 {
                     latestScoreType = LatestScoreType.TopScore;
                 }
-                else if (latestScore > scoreList[scoreList.Count - 1].Score)
+                else if (latestScore > scoreList[scoreList.Count - 1].Score || scoreList.Count < maxScore)
                 {
                     latestScoreType = LatestScoreType.InTop5;
                 }

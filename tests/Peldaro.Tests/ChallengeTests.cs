@@ -52,6 +52,13 @@ namespace Peldaro.Tests
                 Assert.NotEqual(start, run.Game.myWorld.GetMainContestant().mySpaceShip.GetCenter());
                 Assert.True(run.Level.nbPoints > 0);
                 Assert.Matches("\"\\+[0-9]+\"", screen);
+
+                SpaceShip ship = run.Game.myWorld.GetMainContestant().mySpaceShip;
+                ShadowBonus bonus = run.Level.allBonus.Find(b => b.stateBonus == ShadowBonus.BonusState.InWorld);
+                int taken = run.Level.nbBonusTaken;
+                ship.SetPosition(bonus.GetPosition());
+                run.Play("left 0 0;wait 3");
+                Assert.Equal(taken + 1, run.Level.nbBonusTaken);
             }
         }
 

@@ -27,10 +27,10 @@ namespace Peldaro.Tests
         readonly StringWriter output = new StringWriter();
         readonly TextWriter console = Console.Out;
 
-        public GameRun(bool paid = false)
+        public GameRun(bool paid = false, bool keepSaves = false)
         {
             ResetStatics();
-            if (Directory.Exists(SaveFolder))
+            if (!keepSaves && Directory.Exists(SaveFolder))
                 Directory.Delete(SaveFolder, true);
             Guide.IsTrialMode = !paid;
             PadCommands.sticks = new GamePadThumbSticks();
@@ -50,16 +50,13 @@ namespace Peldaro.Tests
                 frames += command.StartsWith("wait ") ? int.Parse(command.Substring(5)) : 1;
             PadCommands.Source = new StringReader(string.Join("\n", commands));
             int start = output.GetStringBuilder().Length;
-            for (int i = 0; i < frames && Game.Tick(); ++i) { }
+            for (int i = 0; i < frames && !Ended; ++i)
+                Ended = !Game.Tick();
             return output.ToString().Substring(start);
         }
 
         /// <summary>True once the game has exited.</summary>
-        public bool Ended()
-        {
-            PadCommands.Source = new StringReader("");
-            return !Game.Tick() || !Game.Tick();
-        }
+        public bool Ended { get; private set; }
 
         /// <summary>
         /// The game keeps its singletons in static fields of their own type: each run starts them

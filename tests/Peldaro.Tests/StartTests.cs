@@ -14,7 +14,8 @@ namespace Peldaro.Tests
                 int title = screen.IndexOf("Images/Title, Images/ContinueAlone");
                 int intro = screen.IndexOf("Images/TrialPresentation");
                 Assert.True(presents >= 0 && presents < title && title < intro, screen);
-                Assert.True(run.Ended());
+                run.Play("quit");
+                Assert.True(run.Ended);
             }
         }
     }
