@@ -72,11 +72,8 @@ namespace Microsoft.Xna.Framework
 
     public class GraphicsDeviceManager
     {
-        readonly Game game;
-
         public GraphicsDeviceManager(Game game)
         {
-            this.game = game;
             game.graphicsManager = this;
         }
 
