@@ -65,7 +65,6 @@ namespace Peldaro.Levels
             {
                 if (textureInstructions != null)
                 {
-                    textureInstructions.Dispose();
                     textureInstructions = null;
                 }
             }

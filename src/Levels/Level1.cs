@@ -53,7 +53,6 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -135,10 +135,10 @@ namespace Peldaro.Levels
             allRynths.Clear();
             allHalfEye.Clear();
 
-            // Set to null after disposal so a later StartLevel loads a fresh texture.
+            // The content manager owns the texture, so it is only dropped here; a later StartLevel
+            // loads it again.
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -173,7 +173,6 @@ namespace Peldaro.Levels
             allPeepe.Clear();
             if (textureInstructions != null)
             {
-                this.textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

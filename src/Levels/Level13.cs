@@ -126,7 +126,7 @@ namespace Peldaro.Levels
                 r.Dispose();
             }
             allRynths.Clear();
-            if (textureInstructions != null) { textureInstructions.Dispose(); textureInstructions = null; }
+            if (textureInstructions != null) { textureInstructions = null; }
 
         }
         public override void DisposeForRestart()

@@ -115,7 +115,6 @@ namespace Peldaro.Levels
             allHalfEye.Clear();
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -163,7 +163,6 @@ namespace Peldaro.Levels
             // StartLevel loads it again.
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

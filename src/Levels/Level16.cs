@@ -113,7 +113,6 @@ namespace Peldaro.Levels
             allHalfEye.Clear();
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

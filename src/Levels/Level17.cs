@@ -128,7 +128,6 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -78,7 +78,6 @@ namespace Peldaro.Levels
             allRynths.Clear();
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

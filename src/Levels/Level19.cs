@@ -193,7 +193,6 @@ namespace Peldaro.Levels
 
                    if (textureInstructions != null)
                    {
-                       textureInstructions.Dispose();
                        textureInstructions = null;
                    }
 

@@ -69,7 +69,6 @@ namespace Peldaro.Levels
 
                    if (textureInstructions != null)
                    {
-                       textureInstructions.Dispose();
                        textureInstructions = null;
                    }
 

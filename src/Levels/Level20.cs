@@ -243,7 +243,6 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -148,9 +148,8 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                // The field is set to null after disposing, so a later StartLevel loads the
-                // texture again.
-                textureInstructions.Dispose();
+                // The content manager owns the texture, so the field is only set to null; a
+                // later StartLevel loads it again.
                 textureInstructions = null;
             }
         }

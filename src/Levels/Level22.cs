@@ -103,7 +103,6 @@ namespace Peldaro.Levels
             allRynths.Clear();
             if (textureInstructions != null)
             {
-                this.textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

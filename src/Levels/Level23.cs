@@ -202,7 +202,6 @@ namespace Peldaro.Levels
             allRynths.Clear();
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

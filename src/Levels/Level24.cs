@@ -135,7 +135,7 @@ namespace Peldaro.Levels
             // Clearing after disposal keeps later loops from reaching disposed objects.
             allRynths.Clear();
             allHalfEye.Clear();
-            if (textureInstructions != null) { textureInstructions.Dispose(); textureInstructions = null; }
+            if (textureInstructions != null) { textureInstructions = null; }
 
         }
         public override void DisposeForRestart()

@@ -79,7 +79,6 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

@@ -70,7 +70,6 @@ namespace Peldaro.Levels
 
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }

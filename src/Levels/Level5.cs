@@ -106,7 +106,6 @@ namespace Peldaro.Levels
 
 			if (textureInstructions != null)
 			{
-				textureInstructions.Dispose();
 				textureInstructions = null;
 			}
 		}

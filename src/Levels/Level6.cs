@@ -71,7 +71,6 @@ namespace Peldaro.Levels
             allRynths.Clear();
             if (textureInstructions != null)
             {
-                textureInstructions.Dispose();
                 textureInstructions = null;
             }
         }
