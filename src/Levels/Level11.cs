@@ -239,14 +239,15 @@ namespace Peldaro.Levels
         public override void RemoveEntitiesFromWorld()
         {
             base.RemoveEntitiesFromWorld();
-            // The index keeps going forward after RemoveAt, so the element that slides into slot i
-            // is only checked on the next call.
+            // The index steps back after RemoveAt, so the element that slides into slot i is
+            // checked too.
             for (int i = 0; i < allPeepe.Count; i++)
             {
                 if (allPeepe[i].RemoveFromWorld)
                 {
                     this.allPeepe[i].Dispose();
                     allPeepe.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -205,6 +205,7 @@ namespace Peldaro.Levels
                 {
                     allPeepe[i].Dispose();
                     allPeepe.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -251,12 +251,13 @@ namespace Peldaro.Levels
 
             for (int peepe = 0; peepe < allPeepe.Count; peepe++)
             {
-                // RemoveAt shifts the following items down, so the element that moves into this
-                // index is not checked until the next pass.
+                // RemoveAt shifts the following items down, so the index steps back to check the
+                // element that moves into it.
                 if (allPeepe[peepe].RemoveFromWorld)
                 {
                     allPeepe[peepe].Dispose();
                     allPeepe.RemoveAt(peepe);
+                    peepe--;
                 }
             }
         }

@@ -336,14 +336,15 @@ namespace Peldaro.Levels
             base.RemoveEntitiesFromWorld();
 
 
-            // After RemoveAt the next item shifts into index i and is not checked until the next
-            // call.
+            // After RemoveAt the next item shifts into index i, so the index steps back to check
+            // it.
             for (int i = 0; i < allPeepe.Count; i++)
             {
                 if (allPeepe[i].RemoveFromWorld)
                 {
                     allPeepe[i].Dispose();
                     allPeepe.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -252,6 +252,7 @@ namespace Peldaro.Levels
                 {
                     allPeepe[i].Dispose();
                     allPeepe.RemoveAt(i);
+                    i--;
                 }
             }
         }

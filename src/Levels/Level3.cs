@@ -152,14 +152,15 @@ namespace Peldaro.Levels
         {
             base.RemoveEntitiesFromWorld();
 
-            // Removing at i while moving forward skips the element that shifts into slot i, so two
-            // adjacent removals need two passes.
+            // The index steps back after RemoveAt, so the element that shifts into slot i is
+            // checked too and adjacent removals take one pass.
             for (int i = 0; i < allPeepe.Count; i++)
             {
                 if (allPeepe[i].RemoveFromWorld == true)
                 {
                     allPeepe[i].Dispose();
                     allPeepe.RemoveAt(i);
+                    i--;
                 }
             }
         }

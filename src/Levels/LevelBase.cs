@@ -1272,6 +1272,7 @@ namespace Peldaro.Levels
                 {
                     allBonus[i].Dispose();
                     allBonus.RemoveAt(i);
+                    i--;
                 }
             }
             // Remove shelter
@@ -1281,6 +1282,7 @@ namespace Peldaro.Levels
                 {
                     allShelter[i].Dispose();
                     allShelter.RemoveAt(i);
+                    i--;
                 }
             }
 
