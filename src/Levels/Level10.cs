@@ -63,7 +63,8 @@ namespace Peldaro.Levels
             float distanceForAttack = 18.5f;
 
             // Four eyes are built and configured, but only halfEye2j and halfEye3j go into
-            // allHalfEye, so only those two are updated, drawn and disposed.
+            // allHalfEye, so only those two are updated and drawn; the other two are disposed
+            // at once.
             TheHalfEye halfEye1j = new TheHalfEye(myGame, halfEye1, eyeSize, 0, oscilationSpeed, distanceForAttack, boundaryOfOscilation);
             halfEye1j.Angle = -MathHelper.PiOver2;
             halfEye1j.SetRotation(-MathHelper.PiOver2, 0, halfEye1j.Angle);
@@ -91,9 +92,11 @@ namespace Peldaro.Levels
             halfEye4j.DamagePerTickToShadows = 0.05f;
             halfEye4j.changeColor(Color.White, 55);
 
-            // Only eyes in this list are updated, drawn and disposed by this level.
+            // Only eyes in this list are updated, drawn and disposed with the level.
             allHalfEye.Add(halfEye2j);
             allHalfEye.Add(halfEye3j);
+            halfEye1j.Dispose();
+            halfEye4j.Dispose();
 
             #endregion
 

@@ -491,7 +491,7 @@ namespace Peldaro.Levels
             // Create Spawn Zone
             SpawnerZone newSpawn = new SpawnerZone(myGame, this, BottomLeftCornerSafe, SizeSafe, SpawnerZone.SpawnType.ShadowBonusAnywhere, 0);
             newSpawn.maxSpawn = maxBonus;
-            newSpawn.TimeBetweenSpawns = new TimeSpan(0, 0, 1);
+            newSpawn.TimeBetweenSpawns = new TimeSpan(0, 0, timeInSecBetweenSpawns);
             allSpawnZone.Add(newSpawn);
         }
 
