@@ -288,6 +288,8 @@ namespace Peldaro.Procedural_Graphics
                         {
                             if (children.Count > 0)
                             {
+                                Power -= powerForChild;
+                                ShadowManager.Get().ShadowAvaiable += powerForChild;
                                 int r = randomNumber.Next(0, children.Count);
                                 children[r].AddPower(powerForChild, recursiveControl - 1, direction);
                             }
