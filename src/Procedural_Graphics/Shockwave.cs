@@ -470,32 +470,31 @@ namespace Peldaro.Procedural_Graphics
 
                 else if (stateExplosion == ExplosionState.ExplosionGrowing)
                 {
+                    // Radii are in world units: the disk's unit radii times its current scale.
+                    // Enemy code reads these public fields when damage is applied to them.
+                    innerRadius = myDisk1.smallR * myDisk1.GetSizeX();
+                    outerRadius = myDisk1.bigR * myDisk1.GetSizeX();
+
+                    // Friendly rings damage shadows and enemies once per tick, but never ships.
+                    if (IsFriendly)
+                    {
+                        // Focus Wisps (shadows)
+                        Vector2 worldXYpos = new Vector2(position.X, position.Y);
+                        ShadowManager.Get().ApplyShockwaveDamage(worldXYpos, innerRadius, outerRadius, DamagePerTickToShadows);
+
+
+                        // Focus Wanderer
+                        Wanderer.ApplyShockwaveDamage(this);
+                        WandereringEye.ApplyShockwaveDamage(this);
+                        GlowingCloud.ApplyShockwaveDamage(this);
+                    }
+
                     foreach (Contestant eachContestant in Game.myWorld)
                     {
                         Vector3 distVector = eachContestant.mySpaceShip.GetCenter() - position;
                         float distF = distVector.Length();
 
-                        // Radii are in world units: the disk's unit radii times its current scale.
-                        // Enemy code reads these public fields when damage is applied to them.
-                        innerRadius = myDisk1.smallR * myDisk1.GetSizeX();
-                        outerRadius = myDisk1.bigR * myDisk1.GetSizeX();
-
-                        // Friendly rings damage shadows and enemies but never ships. This branch
-                        // runs once for each contestant in Game.myWorld, so enemy and shadow
-                        // damage is applied that many times per tick.
-                        if (IsFriendly)
-                        {
-                            // Focus Wisps (shadows)
-                            Vector2 worldXYpos = new Vector2(position.X, position.Y);
-                            ShadowManager.Get().ApplyShockwaveDamage(worldXYpos, innerRadius, outerRadius, DamagePerTickToShadows);
-
-
-                            // Focus Wanderer
-                            Wanderer.ApplyShockwaveDamage(this);
-                            WandereringEye.ApplyShockwaveDamage(this);
-                            GlowingCloud.ApplyShockwaveDamage(this);
-                        }
-                        else if (innerRadius <= distF && distF <= outerRadius)
+                        if (!IsFriendly && innerRadius <= distF && distF <= outerRadius)
                         {
                             eachContestant.mySpaceShip.ApplyDamage(DamagePerTickToShip);
                         }
