@@ -64,9 +64,8 @@ namespace Peldaro.Procedural_Graphics
         /// </summary>
         public void Draw()
         {
-            // Bone transforms are fetched here but never used: every mesh is drawn with the one
-            // Transformation matrix, so a model whose meshes sit on offset bones will draw them
-            // collapsed onto the same origin.
+            // Each mesh is placed by its parent bone's absolute transform, then by the one
+            // Transformation matrix, so meshes on offset bones keep their places in the model.
             Matrix[] transforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(transforms);
             foreach (ModelMesh mesh in model.Meshes)
@@ -74,7 +73,7 @@ namespace Peldaro.Procedural_Graphics
                 foreach (BasicEffect effect in mesh.Effects)
                 {
                     effect.EnableDefaultLighting();
-                    effect.World = Transformation;
+                    effect.World = transforms[mesh.ParentBone.Index] * Transformation;
                     // View and projection are read from the shared camera on every draw, so a
                     // camera move shows up on the next frame without touching the model.
                     effect.View = Camera.Get().LookAtMatrix;

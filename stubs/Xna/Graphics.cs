@@ -459,6 +459,8 @@ namespace Microsoft.Xna.Framework.Graphics
     public class ModelBone
     {
         internal ModelBone() { }
+
+        public int Index { get; internal set; }
     }
 
     public class ModelBoneCollection
@@ -485,6 +487,7 @@ namespace Microsoft.Xna.Framework.Graphics
         internal ModelMesh() { }
 
         public ModelEffectCollection Effects { get; } = new ModelEffectCollection();
+        public ModelBone ParentBone { get; internal set; }
 
         public void Draw() { }
     }
