@@ -543,7 +543,7 @@ namespace Peldaro.Procedural_Graphics
                     }
 
                     #region particle pour le disque qui tourne
-                    for (i = 1; i < nbParticlesThisFrame; i++)
+                    for (i = 0; i < nbParticlesThisFrame; i++)
                     {
                         angle = randomSeed.NextDouble() * Math.PI * 2;
 
