@@ -148,8 +148,8 @@ namespace Peldaro.Procedural_Graphics
         public void SetPosition(Position in_NewPosition)
         {
             this.Position = in_NewPosition;
-            // For a turning quad, moving or resizing only changes the centre and the diagonal; the
-            // corners follow at the next Update.
+            // For a turning quad, moving or resizing only changes the centre, the diagonal and the
+            // corners' start angles; the corners follow at the next Update.
             if (bIsTurning)
             {
                 // The same centre formula as in the constructor, so turning quads stay centred on
@@ -173,6 +173,11 @@ namespace Peldaro.Procedural_Graphics
             {
                 this.Center = this.Position + new Vector3(Size.X / 2, Size.Y / 2, 0);
                 this.diagoLength = (float)Math.Sqrt(in_NewSize.X * in_NewSize.X / 4 + in_NewSize.Y * in_NewSize.Y / 4);
+                double angleToAdd = Math.Atan2((Size.X / 2), (Size.Y / 2));
+                initAnglep1 = -Math.PI / 2 - angleToAdd;
+                initAnglep2 = Math.PI / 2 + angleToAdd;
+                initAnglep3 = Math.PI / 2 - angleToAdd;
+                initAnglep4 = -Math.PI / 2 + angleToAdd;
             }
             else
             {
