@@ -124,8 +124,8 @@ namespace Peldaro.PostProcess
         /// </summary>
         protected override void UnloadContent()
         {
-            // The effect and the sprite batch are not disposed here; the effect comes from the
-            // content manager.
+            // The effect is not disposed here; it comes from the content manager.
+            spriteBatch.Dispose();
             resolveTarget.Dispose();
             renderTarget1.Dispose();
         }
@@ -180,9 +180,9 @@ namespace Peldaro.PostProcess
         /// <param name="effect"> Give the effect that is use to draw the texture.</param>
         void DrawFullscreenQuad(Texture2D texture, int width, int height, Effect effect)
         {
-            // Begin and End on the sprite batch must stay inside the effect pass, so the sprite
-            // quad is drawn with the scattering shader.
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            // Immediate mode sets the sprite batch's own shaders at Begin, so the scattering
+            // shader set by the effect pass after it stays in use for the sprite quad.
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             // Begin effect.
             effect.Begin();
             // Only the first pass of the current technique is applied.

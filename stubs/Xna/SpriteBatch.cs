@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Microsoft.Xna.Framework.Graphics
 {
     public enum SpriteBlendMode { None, AlphaBlend }
-    public enum SpriteSortMode { Deferred, FrontToBack }
+    public enum SpriteSortMode { Deferred, FrontToBack, Immediate }
     public enum SaveStateMode { None }
     public enum SpriteEffects { None }
 
