@@ -191,10 +191,9 @@ namespace Peldaro.PostProcess
             myState = SettingState.OnHold;
             factor = 0;
             myStateLifeWarning = LifeWarningState.Nothing;
-            // The current values start from the base values, and the base weights are only chosen
-            // below. WEIGHT takes baseWeight as it is at this line.
+            // The current values start from the base values; WEIGHT takes baseWeight once the
+            // base weights are chosen below.
             EXPOSURE = baseExposure;
-            WEIGHT = baseWeight;
             DECAY = baseDecay;
             SAMPLE_LENGTH = baseSampleLength;
             cameraX = 0.5f;
@@ -211,6 +210,7 @@ namespace Peldaro.PostProcess
                 baseWeight = 0.15f;
                 baseStealthWeight = -0.05f;
             }
+            WEIGHT = baseWeight;
         }
         #endregion
 
