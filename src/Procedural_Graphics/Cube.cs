@@ -144,14 +144,14 @@ namespace Peldaro.Procedural_Graphics
             _transformationMatrix = Matrix.Identity;
 
             // Default size
-            _width = 3;
-            _height = 3;
-            _depth = 3;
+            _width = 1;
+            _height = 1;
+            _depth = 1;
 
             // Default xyz
-            _x = 50;
-            _y = 10;
-            _z = 10;
+            _x = 0;
+            _y = 0;
+            _z = 0;
 
             _rotationMatrix = Matrix.Identity;
             _translationMatrix = Matrix.Identity;
