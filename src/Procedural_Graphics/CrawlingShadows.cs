@@ -131,14 +131,14 @@ namespace Peldaro.Procedural_Graphics
 
         public void Update(GameTime elapsedTime)
         {
-            // RemoveAt shifts the next node into slot i, and the loop then advances past it. That
-            // node is only checked on a later Update.
+            // RemoveAt shifts the next node into slot i, so i steps back to check that node too.
             for (int i = 0; i < allNodes.Count; i++)
             {
                 if (allNodes[i].destroyMe)
                 {
                     allNodes[i].Dispose();
                     allNodes.RemoveAt(i);
+                    i--;
                 }
             }
         }
