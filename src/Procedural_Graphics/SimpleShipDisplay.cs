@@ -17,7 +17,7 @@ namespace Peldaro.Procedural_Graphics
         public Color Color
         {
             get { return (_Color); }
-            set { _Color = value; }
+            set { _Color = value; SpaceShipDisplay.Color = value; }
         }
 
         private GraphicsDeviceManager _graphics;
@@ -31,10 +31,10 @@ namespace Peldaro.Procedural_Graphics
         public SimpleShipDisplay(Peldaro in_game)
         {
             this._graphics = in_game.graphics;
-            Color = Color.White;
+            _Color = Color.White;
 
             // The cube is built with the class colour already set, so it starts white; a later
-            // change to Color does not reach the cube.
+            // change to Color recolours the cube.
             SpaceShipDisplay = new Cube(Cube.CubeAlignMode.CenteredAllAndPointy);
             SpaceShipDisplay.Color = Color;
             // Load needs the device, so the constructor can only run once the game's graphics
