@@ -167,7 +167,7 @@ namespace Peldaro.Procedural_Graphics
 
             mySprite.Draw(
                 texture, 
-                new Vector2(destRectangle.X, destRectangle.Y), 
+                Position, 
                 null, 
                 baseColor, 
                 rotationAngle, 
