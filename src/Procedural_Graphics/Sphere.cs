@@ -313,8 +313,13 @@ namespace Peldaro.Procedural_Graphics
                     this.indices = null;
                     this._indexBuffer.Dispose();
                 }
+                if (this.vertexDecl != null)
+                {
+                    this.vertexDecl.Dispose();
+                }
                 this._indexBuffer = null;
                 this._vertexBuffer = null;
+                this.vertexDecl = null;
             }
         }
 
