@@ -95,8 +95,12 @@ namespace Peldaro.Procedural_Graphics
             if (_indexBuffer != null)
                 _indexBuffer.Dispose();
 
+            if (vertexDecl != null)
+                vertexDecl.Dispose();
+
             _indexBuffer = null;
             _vertexBuffer = null;
+            vertexDecl = null;
         }
 
         /// <summary>
