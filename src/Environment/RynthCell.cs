@@ -173,8 +173,17 @@ namespace Peldaro.Environment
                             // Nous venons de finir un tour complet
                             basicRynth.Free(contestant, elapsedTime);
                             bIsDead = true;
-                            contestant.IsShipInDistance = false;
-                            contestant.cellCloseTo = null;
+                            // Every ship tracking this cell lets go of it, so each can start
+                            // freeing another cell.
+                            foreach (Contestant other in Game.myWorld)
+                            {
+                                if (other.cellCloseTo == this)
+                                {
+                                    other.IsShipInDistance = false;
+                                    other.cellCloseTo = null;
+                                }
+                            }
+                            break;
                         }
                         else if (contestant.cellCloseTo == this)
                         {
@@ -182,12 +191,11 @@ namespace Peldaro.Environment
                             Vector3 relativeShipPosition = shipPos - GetCenter();
                             relativeShipPosition.Normalize();
 
-                            // Skipping identical directions avoids Acos on a dot product of
-                            // exactly 1 adding no angle; a rounding value above 1 would make Acos
-                            // return NaN.
+                            // Identical directions add no angle and are skipped. The dot product
+                            // is clamped, as rounding can take it past 1 or -1 where Acos gives NaN.
                             if (relativeShipPosition != contestant.lastShipPositionRelativeNormalized)
                             {
-                                float angle = (float)Math.Acos(Vector3.Dot(contestant.lastShipPositionRelativeNormalized, relativeShipPosition));
+                                float angle = (float)Math.Acos(Math.Max(-1f, Math.Min(1f, Vector3.Dot(contestant.lastShipPositionRelativeNormalized, relativeShipPosition))));
 
                                 Vector3 cross = Vector3.Cross(contestant.lastShipPositionRelativeNormalized, relativeShipPosition);
 
