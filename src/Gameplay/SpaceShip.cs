@@ -365,6 +365,7 @@ namespace Peldaro.Gameplay
 		public void DetachRynth(BasicRynth rynthToRemove)
 		{
 			rynthToRemove.RemoveBonus(this);
+			allAttachedRynth.Remove(rynthToRemove);
 		}
 
 		public void DetachAllRynth()
@@ -399,6 +400,9 @@ namespace Peldaro.Gameplay
 			// sits two units straight behind. A sixth or later companion gets Vector3.Zero.
 			int it = 1;
 
+			// Before any movement the heading defaults to +Y, as in GetPositionBehindMe.
+			if (WantedOrientationNonZero == Vector3.Zero)
+				WantedOrientationNonZero = Vector3.UnitY;
 			WantedOrientationNonZero.Normalize();
 
 			Vector3 right = Vector3.Transform(WantedOrientationNonZero, Quaternion.CreateFromAxisAngle(Vector3.UnitZ, (float)(Math.PI * 0.5)));

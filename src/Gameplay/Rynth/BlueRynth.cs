@@ -8,7 +8,6 @@ namespace Peldaro.Gameplay.Rynth
     /// </summary>
     public class BlueRynth : BasicRynth
     {
-        float speedBeforeBonus;
         float speedMultiplier = 1.3f;
 
         public BlueRynth(Peldaro in_game, Vector3 in_position, Vector2 in_size):base(in_game, in_position, in_size)
@@ -19,9 +18,8 @@ namespace Peldaro.Gameplay.Rynth
         public override void ApplyBonus(SpaceShip spaceShipAttached)
         {
             base.ApplyBonus(spaceShipAttached);
-            // The speed before the bonus is stored so RemoveBonus can restore it; changes made to
-            // the speed while the bonus is active are overwritten.
-            speedBeforeBonus = spaceShipAttached.Speed;
+            // RemoveBonus divides by the same multiplier, so several blue creatures can be removed
+            // in any order.
             spaceShipAttached.Speed *= speedMultiplier;
         }
 
@@ -36,7 +34,7 @@ namespace Peldaro.Gameplay.Rynth
         public override void RemoveBonus(SpaceShip spaceShipAttached)
         {
             base.RemoveBonus(spaceShipAttached);
-            spaceShipAttached.Speed = speedBeforeBonus;
+            spaceShipAttached.Speed /= speedMultiplier;
         }
     }
 }

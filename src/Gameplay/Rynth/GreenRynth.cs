@@ -16,7 +16,6 @@ namespace Peldaro.Gameplay.Rynth
 {
     public class GreenRynth : BasicRynth
     {
-        private float lifeBeforeBonus;
         private float lifeMultiplier = 1.30f;
         public GreenRynth(Peldaro in_game, Vector3 in_position, Vector2 in_size)
             : base(in_game, in_position, in_size)
@@ -28,7 +27,6 @@ namespace Peldaro.Gameplay.Rynth
         public override void ApplyBonus(SpaceShip spaceShipAttached)
         {
             base.ApplyBonus(spaceShipAttached);
-            lifeBeforeBonus = spaceShipAttached.MaxLife;
             spaceShipAttached.MaxLife *= lifeMultiplier;
         }
         public override void PlayFreeSound()
@@ -42,7 +40,7 @@ namespace Peldaro.Gameplay.Rynth
         {
             base.RemoveBonus(spaceShipAttached);
 
-            spaceShipAttached.MaxLife = lifeBeforeBonus;
+            spaceShipAttached.MaxLife /= lifeMultiplier;
             spaceShipAttached.Life = Math.Min(spaceShipAttached.Life, spaceShipAttached.MaxLife);
         }
     }

@@ -17,7 +17,6 @@ namespace Peldaro.Gameplay.Rynth
     /// </summary>
     public class IndigoRynth : BasicRynth
     {
-        float shadowMaxBeforeBonus;
         float shadowMaxMultiplier = 1.5f;//should be more that 1, increase the max size of the shadow wave
        
 
@@ -31,10 +30,8 @@ namespace Peldaro.Gameplay.Rynth
         public override void ApplyBonus(SpaceShip spaceShipAttached)
         {
             base.ApplyBonus(spaceShipAttached);
-            // Saves the value before multiplying so RemoveBonus can restore it exactly, e.g. 10
-            // becomes 15, then goes back to 10. Apply and Remove must alternate. A second Apply
-            // without a Remove would save the already boosted value.
-            shadowMaxBeforeBonus = ShadowWeaponBasic.baseShadowPower;
+            // RemoveBonus divides by the same multiplier, e.g. 10 becomes 15, then goes back to 10,
+            // whatever order several indigo creatures are removed in.
             ShadowWeaponBasic.baseShadowPower *= shadowMaxMultiplier;
         }
         public override void PlayFreeSound()
@@ -47,9 +44,7 @@ namespace Peldaro.Gameplay.Rynth
         public override void RemoveBonus(SpaceShip spaceShipAttached)
         {
             base.RemoveBonus(spaceShipAttached);
-            // Restores the saved value rather than dividing, which also undoes any other change
-            // made to baseShadowPower in the meantime.
-            ShadowWeaponBasic.baseShadowPower = shadowMaxBeforeBonus;
+            ShadowWeaponBasic.baseShadowPower /= shadowMaxMultiplier;
         }
 
     }

@@ -11,8 +11,6 @@ namespace Peldaro.Gameplay.Rynth
     /// </summary>
     public class RedRynth : BasicRynth
     {
-        float shadowPowerMultBeforeBonus;
-
         float shadowPowerMultiplier = 1.5f;
         public RedRynth(Peldaro in_game, Vector3 in_position, Vector2 in_size)
             : base(in_game, in_position, in_size)
@@ -25,10 +23,8 @@ namespace Peldaro.Gameplay.Rynth
         {
             base.ApplyBonus(spaceShipAttached);
 
-            // Saves the value so RemoveBonus can restore it. Any other change to shadowModifier
-            // made in between is lost on removal.
-            shadowPowerMultBeforeBonus = spaceShipAttached.shadowModifier;
-
+            // RemoveBonus divides by the same multiplier, so several red creatures can be removed
+            // in any order.
             spaceShipAttached.shadowModifier *= shadowPowerMultiplier;
         }
 
@@ -43,7 +39,7 @@ namespace Peldaro.Gameplay.Rynth
         public override void RemoveBonus(SpaceShip spaceShipAttached)
         {
             base.RemoveBonus(spaceShipAttached);
-            spaceShipAttached.shadowModifier = shadowPowerMultBeforeBonus;
+            spaceShipAttached.shadowModifier /= shadowPowerMultiplier;
         }
     }
 }
