@@ -339,8 +339,9 @@ namespace Peldaro.Tools
 
             }// end is collide try
             // The weighted corner normal is turned into a unit direction here. Example: (0.2, 0.6)
-            // becomes about (0.32, 0.95).
-            normalCollision.Normalize();
+            // becomes about (0.32, 0.95). A zero normal, with no side to push out of, stays zero.
+            if (normalCollision != Vector3.Zero)
+                normalCollision.Normalize();
             resultInfo.collisionNormal = normalCollision;
             resultInfo.CollidedObj = otherObj;
             resultInfo.collisionPosition = positionCollision;
