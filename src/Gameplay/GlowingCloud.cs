@@ -423,6 +423,7 @@ namespace Peldaro.Gameplay
         {
             IsInWorld = true;
             bIsDead = false;
+            IsInvulnerableToBullets = false;
             lifeLostEverySecondPercent = baseLifeLostEverySecondPercent;
             Position = position;
             Size = size;
