@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -69,16 +70,16 @@ namespace Peldaro
         }
         public void DoSFX(string SFXName)
         {
-            // Fire and forget: no Cue is kept, so the sound cannot be stopped later through this
-            // class.
-            soundBank.PlayCue(SFXName);
+            // The latest cue of each name is kept, so StopSFX can stop it later.
+            myCue = soundBank.GetCue(SFXName);
+            myCue.Play();
+            playingCues[SFXName] = myCue;
         }
         public void StopSFX(string SFXName)
         {
-            // Fetches a new cue each call, so Stop acts on that new cue, not on one started by
-            // DoSFX.
-            myCue = soundBank.GetCue(SFXName);
-            myCue.Stop(AudioStopOptions.AsAuthored);
+            // Stops the cue that DoSFX last started under this name.
+            if (playingCues.TryGetValue(SFXName, out myCue))
+                myCue.Stop(AudioStopOptions.AsAuthored);
         }
         public void SetGlobalParameter(string name, float value)
         {
@@ -142,6 +143,7 @@ namespace Peldaro
         private const float SFX_VOLUME = 2.0f;
         private const float MUSIC_VOLUME = 1.0f;
         private Cue myCue;
+        private Dictionary<string, Cue> playingCues = new Dictionary<string, Cue>();
         AudioEngine audioEngine;
         WaveBank waveBank;
         SoundBank soundBank;
