@@ -124,7 +124,8 @@ namespace Peldaro.GameState
                 {
                     StateSingleMenu.Get().GetFocus();
                 }
-                else if (GameStateManager.Get().IsAnyPlayerPressed(Buttons.X))
+                // X is ignored while the Guide it opened is still shown.
+                else if (!Guide.IsVisible && GameStateManager.Get().IsAnyPlayerPressed(Buttons.X))
                 {
                     // The store opens for the pad that pressed X, not always player one.
                     PlayerIndex player = GameStateManager.Get().IsAnyPlayerPressedWithPlayer(Buttons.X);

@@ -106,13 +106,14 @@ namespace Peldaro.Gameplay
             rightStick = GameStateManager.Get().GetAnyPlayerRightStick();
 
             // The name is taken from the chosen pad's signed-in profile. If no one is signed in on
-            // that pad, the sign-in guide is requested for one pane instead.
+            // that pad, the sign-in guide is requested for one pane instead, unless it is already
+            // shown.
             playerSignedIn = Gamer.SignedInGamers[playerConnected];
             if (playerSignedIn != null)
             {
                 playerConnectedName = playerSignedIn.Gamertag;
             }
-            else
+            else if (!Guide.IsVisible)
                 Guide.ShowSignIn(1,false);
         }
     }
