@@ -74,14 +74,12 @@ namespace Peldaro.Environment
 
 				// Contestants
 				MyContestant1 = new Contestant(myGame, PlayerIndex.One);
-				// Connection must be checked before GetMainContestant below, which returns null
-				// while the first contestant reads as disconnected.
 				MyContestant1.CheckIfConnected();
 				Camera.Get().setObjToFollow(MyContestant1.mySpaceShip);
 
-				// The bullet pool of 100 is built against the main contestant's ship, so it
-				// depends on the connection check above.
-				WeaponBasic.InitializeAllBullets(myGame, 100, GetMainContestant().mySpaceShip);
+				// The bullet pool of 100 is built against the first contestant's ship, connected
+				// or not, so a game started with the pad unplugged still gets its bullets.
+				WeaponBasic.InitializeAllBullets(myGame, 100, MyContestant1.mySpaceShip);
 				BasicBullet.InitializeBulletParticles(myGame);
             }
         }
