@@ -49,7 +49,7 @@ namespace Peldaro.AI
             }
         }
 
-        public void Reset()
+        public override void Reset()
         {
             CurrentState = PeepeState.Normal;
             contestantFollowing = null;

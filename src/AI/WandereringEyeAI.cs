@@ -92,10 +92,8 @@ namespace Peldaro.AI
             base.Dispose(disposing);
             if (disposing)
             {
-                if (possibleColObj != null)
-                {
-                    possibleColObj.Dispose();
-                }
+                // The last wall hit belongs to the world, so only the reference is dropped.
+                possibleColObj = null;
             }
         }
     }

@@ -60,9 +60,13 @@ namespace Peldaro.Abilities
                 {
                     RemoveShadowPower(StrengthFromInput);
 
-                    // Strength from 0.33 up to just under 0.66 gives the two-node burst; anything
-                    // below 0.33 or from 0.66 upward takes the three-node branch.
-                    if (StrengthFromInput >= 0.33f && StrengthFromInput < 0.66f)
+                    // Strength below 0.33 gives the single node, from 0.33 up to just under 0.66
+                    // the two-node burst, and from 0.66 upward the three-node burst.
+                    if (StrengthFromInput < 0.33f)
+                    {
+                        ShootShadows(ShootDirection, StrengthFromInput);
+                    }
+                    else if (StrengthFromInput < 0.66f)
                     {
                         ShootShadowsMedium(ShootDirection, StrengthFromInput);
                     }
