@@ -95,7 +95,9 @@ namespace Peldaro.Ennemies
             SetPosition(GetPosition());
             Speed = in_speed;
 
-            debugBatch = new PrimitiveBatch(in_game.GraphicsDevice, false);
+            // The debug batch is static, so only the first enemy builds it.
+            if (debugBatch == null)
+                debugBatch = new PrimitiveBatch(in_game.GraphicsDevice, false);
 
             viewAngle = in_angle;
             viewDistance = in_viewSize;

@@ -71,6 +71,8 @@ namespace Peldaro.Ennemies
         EyeState myState = EyeState.Survey;
 
         public static PrimitiveBatch debugBatch;
+        // Shared, so eyes built in the same tick do not roll the same time-seeded numbers.
+        private static Random rand = new Random();
 
         public TheHalfEye(Peldaro in_game, Vector3 in_pos, Vector2 in_size, float in_difficultyLevel, float in_angularSpeed, float in_coneSize, float in_coneWidth)
             : base(in_game, in_pos, in_size)
@@ -139,9 +141,10 @@ namespace Peldaro.Ennemies
             this.myPhysics = new List<PhysicObject2D>();
             PhysicObject2D phyEnnemy = new PhysicObject2D(Game, GetPosition(), GetSize(), this);
             this.myPhysics.Add(phyEnnemy);
-            debugBatch = new PrimitiveBatch(in_game.GraphicsDevice, false);
+            // The debug batch is static, so only the first eye builds it.
+            if (debugBatch == null)
+                debugBatch = new PrimitiveBatch(in_game.GraphicsDevice, false);
 
-            Random rand = new Random();
             // Each eye starts its sweep at a random heading between 0 and 2π.
             Angle = (float)rand.NextDouble() * ((float)Math.PI) * 2.0F;
             this.SetRotation(-(float)Math.PI / 2, 0, Angle);

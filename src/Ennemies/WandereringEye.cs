@@ -400,6 +400,9 @@ namespace Peldaro.Ennemies
 
         public override void DrawDebug()
         {
+            // As in Draw, pooled eyes out of the world draw nothing.
+            if (!IsInWorld)
+                return;
             base.DrawDebug();
 
             PeepeTheVicious.debugBatch.Begin(PrimitiveType.LineList);

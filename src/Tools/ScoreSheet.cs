@@ -345,11 +345,13 @@ namespace Peldaro.Tools
         {
             // This throws if the file is missing. The serializer runs the parameterless
             // constructor first, so fields absent from the file keep their constructor values.
-            Stream fileStream = File.OpenRead(filename);
-
-            XmlSerializer mySerializer = new XmlSerializer(typeof(ScoreSheet));
-            ScoreSheet myScores = (ScoreSheet)mySerializer.Deserialize(fileStream);
-            fileStream.Close();
+            // The file is closed even when a corrupt file makes Deserialize throw.
+            ScoreSheet myScores;
+            using (Stream fileStream = File.OpenRead(filename))
+            {
+                XmlSerializer mySerializer = new XmlSerializer(typeof(ScoreSheet));
+                myScores = (ScoreSheet)mySerializer.Deserialize(fileStream);
+            }
             // Reference titles are not part of the file, so they are rebuilt after every load.
             myScores.InitGodValues();
 
