@@ -133,6 +133,12 @@ namespace Peldaro
             // batch are static and start out null.
             texPressToJoin = in_Game.Content.Load<Texture2D>("Images/PressToJoin");
             texBatch = new SpriteBatch(in_Game.GraphicsDevice);
+            // Slots Two to Four each prompt in their own quarter of the screen.
+            int halfWidth = in_Game.GraphicsDevice.Viewport.Width / 2;
+            int halfHeight = in_Game.GraphicsDevice.Viewport.Height / 2;
+            texPosition2 = new Rectangle(halfWidth, 0, halfWidth, halfHeight);
+            texPosition3 = new Rectangle(0, halfHeight, halfWidth, halfHeight);
+            texPosition4 = new Rectangle(halfWidth, halfHeight, halfWidth, halfHeight);
         }
 
         /// <summary>
