@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Peldaro.Gameplay;
 using Peldaro.GameState;
@@ -55,10 +56,13 @@ namespace Peldaro.Tests
 
                 SpaceShip ship = run.Game.myWorld.GetMainContestant().mySpaceShip;
                 ShadowBonus bonus = run.Level.allBonus.Find(b => b.stateBonus == ShadowBonus.BonusState.InWorld);
+                List<ShadowBonus> others = run.Level.allBonus.FindAll(b => b != bonus && b.stateBonus == ShadowBonus.BonusState.InWorld);
                 int taken = run.Level.nbBonusTaken;
                 ship.SetPosition(bonus.GetPosition());
                 run.Play("left 0 0;wait 3");
-                Assert.Equal(taken + 1, run.Level.nbBonusTaken);
+                // Bonuses spawn at random: one that overlaps the bonus the ship is put on is taken too.
+                Assert.NotEqual(ShadowBonus.BonusState.InWorld, bonus.stateBonus);
+                Assert.Equal(taken + 1 + others.FindAll(b => b.stateBonus != ShadowBonus.BonusState.InWorld).Count, run.Level.nbBonusTaken);
             }
         }
 
