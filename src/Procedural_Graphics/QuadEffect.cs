@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Image = Microsoft.Xna.Framework.Vector2;
-using Position = Microsoft.Xna.Framework.Vector3;
 
 namespace Peldaro.Procedural_Graphics
 {
@@ -23,7 +21,7 @@ namespace Peldaro.Procedural_Graphics
     /// </summary>
     public class QuadEffect : IDisposable
     {
-        public Position Position;
+        public Vector3 Position;
         public Vector2 Size;
         public Microsoft.Xna.Framework.Graphics.Color baseColor;
 
@@ -85,7 +83,7 @@ namespace Peldaro.Procedural_Graphics
         // If we use the rotating function
         private bool bIsTurning;
 
-        public QuadEffect(Peldaro in_game, Position in_position, Image in_size, Texture2D in_texture, bool in_bIsTurning)
+        public QuadEffect(Peldaro in_game, Vector3 in_position, Vector2 in_size, Texture2D in_texture, bool in_bIsTurning)
         {
             this.Game = in_game;
             this.Position = in_position;
@@ -145,7 +143,7 @@ namespace Peldaro.Procedural_Graphics
             this.myPrimitiveBatch = new global::Peldaro.Tools.PrimitiveTextureBatch(in_game, this.shaderEffect);
         }
 
-        public void SetPosition(Position in_NewPosition)
+        public void SetPosition(Vector3 in_NewPosition)
         {
             this.Position = in_NewPosition;
             // For a turning quad, moving or resizing only changes the centre, the diagonal and the
@@ -166,7 +164,7 @@ namespace Peldaro.Procedural_Graphics
             }
         }
 
-        public void SetSize(Image in_NewSize)
+        public void SetSize(Vector2 in_NewSize)
         {
             this.Size = in_NewSize;
             if (bIsTurning)
