@@ -126,7 +126,7 @@ namespace Peldaro.Procedural_Graphics
             this.texCoord4 = new Vector2(1, 0); // corresponding to point p4
 
             // color default generation (white)
-            this.baseColor = this.baseColor = new Microsoft.Xna.Framework.Graphics.Color((byte)255,
+            this.baseColor = new Microsoft.Xna.Framework.Graphics.Color((byte)255,
                 (byte)255,
                 (byte)255,
                 (byte)255);
