@@ -466,10 +466,10 @@ namespace Peldaro.Procedural_Graphics
 
                 center = children[i].Position;
 
-                minX = (float)Math.Min(p1.X, (float)Math.Min(p2.X, center.X));
-                maxX = (float)Math.Max(p1.X, (float)Math.Max(p2.X, center.X));
-                minY = (float)Math.Min(p1.Y, (float)Math.Min(p2.Y, center.Y));
-                maxY = (float)Math.Max(p1.Y, (float)Math.Max(p2.Y, center.Y));
+                minX = Math.Min(p1.X, Math.Min(p2.X, center.X));
+                maxX = Math.Max(p1.X, Math.Max(p2.X, center.X));
+                minY = Math.Min(p1.Y, Math.Min(p2.Y, center.Y));
+                maxY = Math.Max(p1.Y, Math.Max(p2.Y, center.Y));
 
                 if (maxX >= bbMinX && minX <= bbMaxX && maxY >= bbMinY && minY <= bbMaxY)
                 {

@@ -27,7 +27,7 @@ namespace Peldaro.Procedural_Graphics
 
         // Values for limited explosion disk precision
         private static float alphaM = (-1.0f + (float)Math.Sqrt(5)) / 2.0f;
-        private static float alphaP = (float) (1.0f - 1.0f/alphaM);
+        private static float alphaP = 1.0f - 1.0f/alphaM;
 
         #endregion
 
