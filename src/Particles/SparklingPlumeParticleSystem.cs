@@ -92,9 +92,7 @@ namespace Peldaro.Particles
             x /= 5.0f;
             y /= 5.0f;
 
-            Vector3 crossProduct = new Vector3(x, y, 0);
-
-            settings.Gravity = crossProduct;
+            settings.Gravity = new Vector3(x, y, 0);
             settings.EndVelocity = 0.15f;
 
             settings.MinRotateSpeed = -1;

@@ -503,10 +503,9 @@ namespace Peldaro.Procedural_Graphics
                     float factor, scaleFactor;
                     Vector3 sizeVec;
 
-                    TimeSpan diffTimer = gameTime.TotalGameTime;
                     // Fraction of lifetime since impact, for example 500 ms into a 1000 ms ring
                     // gives 0.5. Past 1 the ring returns to the pool.
-                    factor = (float)(diffTimer.Subtract(beginingOfSW).TotalMilliseconds / totalTimeOfSW.TotalMilliseconds);
+                    factor = (float)(gameTime.TotalGameTime.Subtract(beginingOfSW).TotalMilliseconds / totalTimeOfSW.TotalMilliseconds);
 
                     if (factor > 1)
                     {
