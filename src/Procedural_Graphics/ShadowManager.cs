@@ -16,7 +16,7 @@ namespace Peldaro.Procedural_Graphics
         /// <summary>
         /// Global quantity of ink the player has (for bottom left bar).
         /// </summary>
-        public float ShadowAvaiable = 100;
+        public float ShadowAvaiable = ShadowAvailableBase;
 
         /// <summary>
         /// This is the original amount of ink in the tank.
