@@ -28,28 +28,28 @@ namespace Peldaro.Particles
         /// </summary>
         protected override void InitializeSettings(ParticleSettings settings)
         {
-            float tHvVmin = -1.25f;
-            float tHvVmax = 1.25f;
+            float minVelocity = -1.25f;
+            float maxVelocity = 1.25f;
             settings.TextureName = "sparkmini";
 
             settings.MaxParticles = 400;
 
             settings.Duration = TimeSpan.FromMilliseconds(1500);
 
-            settings.MinHorizontalVelocity = tHvVmin;
-            settings.MaxHorizontalVelocity = tHvVmax;
+            settings.MinHorizontalVelocity = minVelocity;
+            settings.MaxHorizontalVelocity = maxVelocity;
 
-            settings.MinVerticalVelocity = tHvVmin;
-            settings.MaxVerticalVelocity = tHvVmax;
+            settings.MinVerticalVelocity = minVelocity;
+            settings.MaxVerticalVelocity = maxVelocity;
 
             // Next(-1, 1) returns only -1 or 0, so each gravity axis is -0.2 or 0 and never points
             // positive.
-            float i = random.Next(-1, 1);
-            float j = random.Next(-1, 1);
-            i = i / 5;
-            j = j / 5;
+            float gravityX = random.Next(-1, 1);
+            float gravityY = random.Next(-1, 1);
+            gravityX = gravityX / 5;
+            gravityY = gravityY / 5;
 
-            settings.Gravity = new Vector3(i, j, 0);
+            settings.Gravity = new Vector3(gravityX, gravityY, 0);
 
             settings.EndVelocity = .15f;
 

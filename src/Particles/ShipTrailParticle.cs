@@ -62,14 +62,14 @@ namespace Peldaro.Particles
             settings.MinRotateSpeed = -1;
             settings.MaxRotateSpeed = 1;
 
-            // m scales every size: start sizes become 0.375–1.0 and end sizes 0.75–2.5.
-            float m = 2.5f;
+            // sizeFactor scales every size: start sizes become 0.375–1.0 and end sizes 0.75–2.5.
+            float sizeFactor = 2.5f;
 
-            settings.MinStartSize = 0.15f * m;
-            settings.MaxStartSize = 0.4f * m;
+            settings.MinStartSize = 0.15f * sizeFactor;
+            settings.MaxStartSize = 0.4f * sizeFactor;
 
-            settings.MinEndSize = 0.3f * m;
-            settings.MaxEndSize = 1f * m;
+            settings.MinEndSize = 0.3f * sizeFactor;
+            settings.MaxEndSize = 1f * sizeFactor;
 
             // Particle colours range between the two colours passed to the constructor.
             settings.MinColor = trailMin;
