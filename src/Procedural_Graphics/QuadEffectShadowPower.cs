@@ -179,14 +179,14 @@ namespace Peldaro.Procedural_Graphics
             {
                 // This is the fraction of the phase elapsed, from 0 to just past 1. If
                 // timeChangeScale is zero, the division gives infinity or NaN.
-                float percentLeft = (float)((double)timeSinceLastChangeScale.Ticks / (double)timeChangeScale.Ticks);
+                float percentDone = (float)((double)timeSinceLastChangeScale.Ticks / (double)timeChangeScale.Ticks);
 
-                scale = percentLeft * minScale + (1 - percentLeft) * maxScale;
+                scale = percentDone * minScale + (1 - percentDone) * maxScale;
 
                 // Overshooting past 1 is clamped to the end value. Any leftover time is dropped
                 // when the timer resets, so each phase lasts at least one frame more than
                 // timeChangeScale.
-                if (percentLeft > 1)
+                if (percentDone > 1)
                 {
                     scale = minScale;
 
@@ -197,11 +197,11 @@ namespace Peldaro.Procedural_Graphics
 
             else if (myStateScaling == StateScaling.ScalingUp)
             {
-                float percentLeft = (float)((double)timeSinceLastChangeScale.Ticks / (double)timeChangeScale.Ticks);
+                float percentDone = (float)((double)timeSinceLastChangeScale.Ticks / (double)timeChangeScale.Ticks);
 
-                scale = percentLeft * maxScale + (1 - percentLeft) * minScale;
+                scale = percentDone * maxScale + (1 - percentDone) * minScale;
 
-                if (percentLeft > 1)
+                if (percentDone > 1)
                 {
                     scale = maxScale;
 
@@ -213,13 +213,13 @@ namespace Peldaro.Procedural_Graphics
             timeSinceLastBlendChange = timeSinceLastBlendChange.Add(elapsedTime.ElapsedGameTime);
             if (myStateBlending == StateBlending.BlendingDown)
             {
-                float percentLeft = (float)((double)timeSinceLastBlendChange.Ticks / (double)timeChangeBlend.Ticks);
+                float percentDone = (float)((double)timeSinceLastBlendChange.Ticks / (double)timeChangeBlend.Ticks);
 
                 // Same triangle wave as the scale. For example, with a 255 to 55 range, halfway
                 // through the phase gives 155.
-                Blend = percentLeft * minBlend + (1 - percentLeft) * maxBlend;
+                Blend = percentDone * minBlend + (1 - percentDone) * maxBlend;
 
-                if (percentLeft > 1)
+                if (percentDone > 1)
                 {
                     Blend = minBlend;
 
@@ -229,11 +229,11 @@ namespace Peldaro.Procedural_Graphics
             }
             else if (myStateBlending == StateBlending.BlendingUp)
             {
-                float percentLeft = (float)((double)timeSinceLastBlendChange.Ticks / (double)timeChangeBlend.Ticks);
+                float percentDone = (float)((double)timeSinceLastBlendChange.Ticks / (double)timeChangeBlend.Ticks);
 
-                Blend = percentLeft * maxBlend + (1 - percentLeft) * minBlend;
+                Blend = percentDone * maxBlend + (1 - percentDone) * minBlend;
 
-                if (percentLeft > 1)
+                if (percentDone > 1)
                 {
                     Blend = maxBlend;
 
