@@ -437,9 +437,9 @@ namespace Peldaro.Procedural_Graphics
 
         /// <summary>
         /// This tests only the axis-aligned bounds of each child triangle against the box, not the
-        /// exact triangle. Passing zero for Power turns it into a pure overlap test.
+        /// exact triangle. Passing zero for powerToRemove turns it into a pure overlap test.
         /// </summary>
-        public bool Collide(PhysicObject2D otherObj, float Power)
+        public bool Collide(PhysicObject2D otherObj, float powerToRemove)
         {
             float minX;
             float maxX;
@@ -473,9 +473,9 @@ namespace Peldaro.Procedural_Graphics
 
                 if (maxX >= bbMinX && minX <= bbMaxX && maxY >= bbMinY && minY <= bbMaxY)
                 {
-                    if (Power > 0)
+                    if (powerToRemove > 0)
                     {
-                        RemovePower(Power);
+                        RemovePower(powerToRemove);
                     }
                     return true;
                 }
