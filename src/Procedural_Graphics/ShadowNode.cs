@@ -400,7 +400,7 @@ namespace Peldaro.Procedural_Graphics
                 }
                 parentToMe.Normalize();
 
-                Vector2 temp = Vector2.Zero;
+                Vector2 childDirection = Vector2.Zero;
                 Vector2 position = Vector2.Zero;
 
                 double randomAngle;
@@ -414,10 +414,10 @@ namespace Peldaro.Procedural_Graphics
                     // existing shadow; if all five fail, no child is created.
                     randomAngle = (childCreationAngle * (randomNumber.NextDouble() - 0.5f));
 
-                    temp.X = (float)Math.Cos(randomAngle) * parentToMe.X - (float)Math.Sin(randomAngle) * parentToMe.Y;
-                    temp.Y = (float)Math.Sin(randomAngle) * parentToMe.X + (float)Math.Cos(randomAngle) * parentToMe.Y;
+                    childDirection.X = (float)Math.Cos(randomAngle) * parentToMe.X - (float)Math.Sin(randomAngle) * parentToMe.Y;
+                    childDirection.Y = (float)Math.Sin(randomAngle) * parentToMe.X + (float)Math.Cos(randomAngle) * parentToMe.Y;
 
-                    position = Position + temp * 0.8f;
+                    position = Position + childDirection * 0.8f;
 
                     if (!myCrawlingShadows.IsInsideNode(position))
                     {
