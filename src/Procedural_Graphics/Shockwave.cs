@@ -138,26 +138,26 @@ namespace Peldaro.Procedural_Graphics
                 }
             }
         }
-        static int j;
+        static int countOfSize;
 
         /// <summary>
         /// Counts only live shockwaves of the given size, so a caller can cap how many of one size
-        /// run at once. It uses the static j, so it is not reentrant.
+        /// run at once. It uses the static countOfSize, so it is not reentrant.
         /// </summary>
         public static int Count( ExplosionSize sizeToCount)
         {
-            j = 0;
+            countOfSize = 0;
             foreach( Shockwave SW in allShockwave )
             {
                 if( SW.IsInWorld )
                 {
                     if( SW.myExplosionSize == sizeToCount )
                     {
-                        j++;
+                        countOfSize++;
                     }
                 }
             }
-            return j;
+            return countOfSize;
         }
         #endregion
 
