@@ -357,9 +357,9 @@ namespace Peldaro.Procedural_Graphics
         {
             Vector3 forward = Vector3.Normalize(posPointed - pos);
             // Translated version of the situation for easier computation
-            Vector2 rotationEntity1 = new Vector2(forward.X, forward.Y);
+            Vector2 forwardXY = new Vector2(forward.X, forward.Y);
 
-            float length = rotationEntity1.Length();
+            float length = forwardXY.Length();
 
             float cosinus = forward.X;
             float sinus = forward.Y;
