@@ -126,7 +126,7 @@ namespace Peldaro.PostProcess
         /// <summary>
         /// This is the time that has already been used in the timer.
         /// </summary>
-        TimeSpan timerETAChangeParams;
+        TimeSpan timerElapsedChangeParams;
 
         /// <summary>
         /// This is a parameter that indicates if the life warning has already been triggered.
@@ -279,10 +279,10 @@ namespace Peldaro.PostProcess
 
             if (myState == SettingState.Changing)
             {
-                timerETAChangeParams += elapsedTime.ElapsedGameTime;
+                timerElapsedChangeParams += elapsedTime.ElapsedGameTime;
                 // factor is elapsed time divided by fade time, for example 375 ms into a 750 ms
                 // fade gives 0.5. It may pass 1 on the last frame.
-                factor = (float)((double)timerETAChangeParams.Ticks / timerWantedTimeToChangeParams.Ticks);
+                factor = (float)((double)timerElapsedChangeParams.Ticks / timerWantedTimeToChangeParams.Ticks);
                 // Each value blends from the value it had when the fade started toward its target.
                 // The last argument is a tolerance passed to MathTool.Lerp.
                 EXPOSURE = MathTool.Get().Lerp(oldExposure, WantedExposure, factor, 0.001f);
@@ -298,8 +298,8 @@ namespace Peldaro.PostProcess
             }
             if (myState == SettingState.ChangingSlowly)
             {
-                timerETAChangeParams += elapsedTime.ElapsedGameTime;
-                factor = (float)((double)timerETAChangeParams.Ticks / timerWantedTimeToChangeParams.Ticks);
+                timerElapsedChangeParams += elapsedTime.ElapsedGameTime;
+                factor = (float)((double)timerElapsedChangeParams.Ticks / timerWantedTimeToChangeParams.Ticks);
                 // Raising the factor to the power 1.5 makes the fade start slowly and speed up.
                 // Halfway through the time, 0.5^1.5 is about 0.354, and it still reaches 1 at the
                 // end.
@@ -438,7 +438,7 @@ namespace Peldaro.PostProcess
             oldDecay = DECAY;
             oldSampleLength = SAMPLE_LENGTH;
 
-            timerETAChangeParams = TimeSpan.Zero;
+            timerElapsedChangeParams = TimeSpan.Zero;
             timerWantedTimeToChangeParams = in_timeFade;
         }
 
