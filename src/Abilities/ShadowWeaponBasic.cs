@@ -83,7 +83,7 @@ namespace Peldaro.Abilities
         {
             // Each call drains a third of the strength, for example strength 0.9 takes 0.3 off the
             // gauge per update; the result is clamped at 0.
-            shadowPower = Math.Max(0, shadowPower - (amountToRemove/3.0f));
+            shadowPower = Math.Max(0, shadowPower - (amountToRemove/speedLoseShadowPower));
         }
 
         public void AddShadowPower(float amountToAdd)
