@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Peldaro.Gameplay;
 using Peldaro.Tools;
+using Peldaro.Ennemies;
 
 namespace Peldaro.AI
 {
@@ -56,7 +57,7 @@ namespace Peldaro.AI
         private TimeSpan timeTurnCurrent = TimeSpan.Zero;
         private bool bIsInit = false;
 
-        public NeedBonusAI(global::Peldaro.Ennemies.EnnemyBasic in_myself)
+        public NeedBonusAI(EnnemyBasic in_myself)
             : base(in_myself)
         {
             // The random generator is shared by all instances and created only by the first
@@ -108,9 +109,9 @@ namespace Peldaro.AI
             base.Update(elapsedTime);
             if (CheckBonusInRange())
             {
-                (myself as global::Peldaro.Ennemies.Wanderer).viewDistance *= 1.3f;
-                (myself as global::Peldaro.Ennemies.Wanderer).viewAngle *= 1.3f;
-                (myself as global::Peldaro.Ennemies.Wanderer).UpdateCone();
+                (myself as Wanderer).viewDistance *= 1.3f;
+                (myself as Wanderer).viewAngle *= 1.3f;
+                (myself as Wanderer).UpdateCone();
 
                 this.shadowBonusGoingTo = null;
                 CurrentState = PeepeState.WaitingForBonus;
@@ -172,7 +173,7 @@ namespace Peldaro.AI
 
                         if (this.positionToGoTo != Vector3.Zero)
                         {
-                            Vector3 conePos = new Vector3((myself as global::Peldaro.Ennemies.Wanderer).coneCenter.X, (myself as global::Peldaro.Ennemies.Wanderer).coneCenter.Y, 0.0f);
+                            Vector3 conePos = new Vector3((myself as Wanderer).coneCenter.X, (myself as Wanderer).coneCenter.Y, 0.0f);
                             Vector3 v3 = this.positionToGoTo - conePos;
                             float dist = v3.Length();
                             // The target counts as reached when the cone centre, not the body, is
@@ -192,7 +193,7 @@ namespace Peldaro.AI
                                 if (Percent < 1)
                                 {
                                     v3.Normalize();
-                                    float angularSpeed = (myself as global::Peldaro.Ennemies.Wanderer).AngularSpeed;
+                                    float angularSpeed = (myself as Wanderer).AngularSpeed;
 
                                     myself.Orientation = MathTool.Get().Lerp(myself.Orientation, v3, Percent, 0.005f);
                                     myself.Orientation.Normalize();
@@ -235,11 +236,11 @@ namespace Peldaro.AI
                     if (Percent < 1)
                     {
                         Vector3 v3 = this.shadowBonusGoingTo.GetCenter();
-                        Vector3 v3_2 = new Vector3((myself as global::Peldaro.Ennemies.Wanderer).coneCenter.X, (myself as global::Peldaro.Ennemies.Wanderer).coneCenter.Y, 0.0f);
+                        Vector3 v3_2 = new Vector3((myself as Wanderer).coneCenter.X, (myself as Wanderer).coneCenter.Y, 0.0f);
 
                         v3 -= v3_2;
                         v3.Normalize();
-                        float angularSpeed = (myself as global::Peldaro.Ennemies.Wanderer).AngularSpeed;
+                        float angularSpeed = (myself as Wanderer).AngularSpeed;
 
                         myself.Orientation = MathTool.Get().Lerp(myself.Orientation, v3, Percent, 0.005f);
                         myself.Orientation.Normalize();
@@ -278,7 +279,7 @@ namespace Peldaro.AI
 
             Vector2 pos = Vector2.Zero;
 
-            float coneSize = (myself as global::Peldaro.Ennemies.Wanderer).viewDistance;
+            float coneSize = (myself as Wanderer).viewDistance;
 
             foreach (var bonus in myself.Game.myWorld.myLevel.allBonus)
             {
@@ -295,7 +296,7 @@ namespace Peldaro.AI
                         pos.X = bonus.GetCenter().X;
                         pos.Y = bonus.GetCenter().Y;
                         if (MathTool.Get().IsInsideTriangle(pos,
-                            (myself as global::Peldaro.Ennemies.Wanderer).coneCenter, (myself as global::Peldaro.Ennemies.Wanderer).coneLeft, (myself as global::Peldaro.Ennemies.Wanderer).coneRight))
+                            (myself as Wanderer).coneCenter, (myself as Wanderer).coneLeft, (myself as Wanderer).coneRight))
                         {
                             bonus.OnCollision(this.myself);
                             return true;
