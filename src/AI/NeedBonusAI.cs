@@ -174,8 +174,8 @@ namespace Peldaro.AI
                         if (this.positionToGoTo != Vector3.Zero)
                         {
                             Vector3 conePos = new Vector3((myself as Wanderer).coneCenter.X, (myself as Wanderer).coneCenter.Y, 0.0f);
-                            Vector3 v3 = this.positionToGoTo - conePos;
-                            float dist = v3.Length();
+                            Vector3 directionToLook = this.positionToGoTo - conePos;
+                            float dist = directionToLook.Length();
                             // The target counts as reached when the cone centre, not the body, is
                             // within distStop of it; a new spawn point is then picked next frame.
                             if (dist < this.distStop)
@@ -192,10 +192,10 @@ namespace Peldaro.AI
                                 float Percent = (float)(timeTurnCurrent.TotalMilliseconds / timeToTurn.TotalMilliseconds);
                                 if (Percent < 1)
                                 {
-                                    v3.Normalize();
+                                    directionToLook.Normalize();
                                     float angularSpeed = (myself as Wanderer).AngularSpeed;
 
-                                    myself.Orientation = MathTool.Get().Lerp(myself.Orientation, v3, Percent, 0.005f);
+                                    myself.Orientation = MathTool.Get().Lerp(myself.Orientation, directionToLook, Percent, 0.005f);
                                     myself.Orientation.Normalize();
                                     this._angleDirection = (float)Math.Atan2(myself.Orientation.Y, myself.Orientation.X);
                                     this._angleDirection -= MathHelper.PiOver2;
@@ -235,14 +235,14 @@ namespace Peldaro.AI
                     float Percent = (float)(timeTurnCurrent.TotalMilliseconds / timeToTurn.TotalMilliseconds);
                     if (Percent < 1)
                     {
-                        Vector3 v3 = this.shadowBonusGoingTo.GetCenter();
-                        Vector3 v3_2 = new Vector3((myself as Wanderer).coneCenter.X, (myself as Wanderer).coneCenter.Y, 0.0f);
+                        Vector3 directionToLook = this.shadowBonusGoingTo.GetCenter();
+                        Vector3 conePos = new Vector3((myself as Wanderer).coneCenter.X, (myself as Wanderer).coneCenter.Y, 0.0f);
 
-                        v3 -= v3_2;
-                        v3.Normalize();
+                        directionToLook -= conePos;
+                        directionToLook.Normalize();
                         float angularSpeed = (myself as Wanderer).AngularSpeed;
 
-                        myself.Orientation = MathTool.Get().Lerp(myself.Orientation, v3, Percent, 0.005f);
+                        myself.Orientation = MathTool.Get().Lerp(myself.Orientation, directionToLook, Percent, 0.005f);
                         myself.Orientation.Normalize();
                         this._angleDirection = (float)Math.Atan2(myself.Orientation.Y, myself.Orientation.X);
                         this._angleDirection -= MathHelper.PiOver2;
@@ -273,25 +273,25 @@ namespace Peldaro.AI
         /// </summary>
         private bool CheckBonusInRange()
         {
-            float viewDistance = 1.0f;
+            float minDist = 1.0f;
 
             float lenght = 0.0f;
 
             Vector2 pos = Vector2.Zero;
 
-            float coneSize = (myself as Wanderer).viewDistance;
+            float viewDistance = (myself as Wanderer).viewDistance;
 
             foreach (var bonus in myself.Game.myWorld.myLevel.allBonus)
             {
                 if (bonus.stateBonus == ShadowBonus.BonusState.InWorld)
                 {
                     lenght = (myself.GetPosition() - bonus.GetCenter()).Length();
-                    if (lenght < viewDistance)
+                    if (lenght < minDist)
                     {
                         bonus.OnCollision(this.myself);
                         return true;
                     }
-                    else if (lenght <= coneSize)
+                    else if (lenght <= viewDistance)
                     {
                         pos.X = bonus.GetCenter().X;
                         pos.Y = bonus.GetCenter().Y;
