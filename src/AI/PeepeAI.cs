@@ -131,8 +131,7 @@ namespace Peldaro.AI
                 ///  collide a contestant (i.e any player), goes to Attacking
                 foreach (Contestant currentPlayer in myself.Game.myWorld)
                 {
-                    // Despite its name, this holds the player's position, not a distance.
-                    Vector2 distPlayerPeepe = new Vector2(currentPlayer.mySpaceShip.GetCenter().X, currentPlayer.mySpaceShip.GetCenter().Y);
+                    Vector2 playerPosition = new Vector2(currentPlayer.mySpaceShip.GetCenter().X, currentPlayer.mySpaceShip.GetCenter().Y);
                     
                     Vector2 center = Vector2.Zero;
                     // The cone origin exists only on these two subclasses. Any other enemy type
@@ -145,7 +144,7 @@ namespace Peldaro.AI
                     }
                     Vector2 directionPeep = new Vector2(myself.Orientation.X,myself.Orientation.Y);
                     // see in direction of peep, less distance away than the bend
-                    Vector2 directionPlayertoPeep = distPlayerPeepe - center;
+                    Vector2 directionPlayertoPeep = playerPosition - center;
 
                     directionPeep.Normalize();
                     directionPlayertoPeep.Normalize();
@@ -160,7 +159,7 @@ namespace Peldaro.AI
                         if (angleBetweenDirectionAndTarget < ((PeepeTheVicious)myself).angleViewInRadian / 2)
                         {
                             CurrentState = PeepeState.ChargeOnPlayer;
-                            positionToChargeTo = distPlayerPeepe;
+                            positionToChargeTo = playerPosition;
                             _wantedOrientation = new Vector3(directionPlayertoPeep.X, directionPlayertoPeep.Y, 0);
                             _wantedOrientation.Normalize();
                         }
@@ -170,7 +169,7 @@ namespace Peldaro.AI
                         if (angleBetweenDirectionAndTarget < ((MiniPeepe)myself).angleViewInRadian / 2)
                         {
                             CurrentState = PeepeState.ChargeOnPlayer;
-                            positionToChargeTo = distPlayerPeepe;
+                            positionToChargeTo = playerPosition;
                             _wantedOrientation = new Vector3(directionPlayertoPeep.X, directionPlayertoPeep.Y, 0);
                             _wantedOrientation.Normalize();
                         }
@@ -227,11 +226,11 @@ namespace Peldaro.AI
                         center = ((MiniPeepe)myself).coneCenter;
                     }
                     Vector2 distPlayerPeepe = positionToChargeTo - center;
-                    float possibleProblemOfTest = distPlayerPeepe.Length();
+                    float distanceToChargeTarget = distPlayerPeepe.Length();
                     // The charge ends when the cone origin comes within 0.1 of the player position
                     // captured when the player was spotted. It does not track the player's current
                     // position.
-                    if (possibleProblemOfTest < 0.1f)
+                    if (distanceToChargeTarget < 0.1f)
                     {
                         CurrentState = PeepeState.Normal;
                     }
