@@ -66,10 +66,10 @@ namespace Peldaro.Ennemies
 
             viewCone = new Cube(Cube.CubeAlignMode.CenteredFaceAndPointyInversed);
             viewCone.Color = new Color((byte)0, (byte)0, (byte)0, (byte)200);
-            Color pointyErgo = new Color((byte)0, (byte)0, (byte)0, (byte)20); 
+            Color pointyColor = new Color((byte)0, (byte)0, (byte)0, (byte)20); 
             viewCone.Load(Game.graphics.GraphicsDevice);
             viewCone.SetSize(in_angle, 0.1f, in_viewSize);
-            viewCone.PointyColor = pointyErgo;
+            viewCone.PointyColor = pointyColor;
 
             // Each component is drawn uniformly from [-1, 1] and the vector is then normalized to
             // unit length. This gives a random facing on the XY plane.
@@ -127,14 +127,14 @@ namespace Peldaro.Ennemies
             coneLeft = coneCenter + pointingTo + coneLeft;
             coneRight = coneCenter + pointingTo + coneRight;
 
-            Vector2 testcc = coneLeft - coneCenter;
-            testcc.Normalize();
-            Vector2 testcr = coneRight - coneCenter;
-            testcr.Normalize();
+            Vector2 toConeLeft = coneLeft - coneCenter;
+            toConeLeft.Normalize();
+            Vector2 toConeRight = coneRight - coneCenter;
+            toConeRight.Normalize();
 
             // This is the real opening angle of the triangle. With viewAngle 15 and viewDistance
             // 20 the half-width is 7.5, so the angle is 2·atan(7.5/20), about 41 degrees.
-            angleViewInRadian = (float)Math.Acos(Vector2.Dot(testcc, testcr));
+            angleViewInRadian = (float)Math.Acos(Vector2.Dot(toConeLeft, toConeRight));
 
             UpdateCone();
            
