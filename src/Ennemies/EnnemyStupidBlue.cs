@@ -57,8 +57,8 @@ namespace Peldaro.Ennemies
 
             // Physic Objects
             this.myPhysics = new List<PhysicObject2D>();
-			PhysicObject2D AIBZero = new PhysicObject2D(this.Game, this.GetPosition(), this.GetSize(), this);
-			this.myPhysics.Add(AIBZero);
+			PhysicObject2D currentPhysic = new PhysicObject2D(this.Game, this.GetPosition(), this.GetSize(), this);
+			this.myPhysics.Add(currentPhysic);
 
             Speed = 8.888889E-07f;
 
