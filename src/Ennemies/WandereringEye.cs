@@ -320,20 +320,20 @@ namespace Peldaro.Ennemies
                 #endregion
 
                 #region Hit player 
-                Vector2 player;
+                Vector2 playerPosition;
                 // Each cone triangle damages independently, so a ship inside two overlapping cones
                 // takes double damage per tick. Damage is per frame, not scaled by time.
-                foreach (Contestant player2 in Game.myWorld)
+                foreach (Contestant currentContestant in Game.myWorld)
                 {
-                    player = new Vector2(player2.mySpaceShip.GetCenter().X, player2.mySpaceShip.GetCenter().Y);
-                    if (MathTool.Get().IsInsideTriangle(player, coneCenter,coneLeft2,coneRight2))
+                    playerPosition = new Vector2(currentContestant.mySpaceShip.GetCenter().X, currentContestant.mySpaceShip.GetCenter().Y);
+                    if (MathTool.Get().IsInsideTriangle(playerPosition, coneCenter,coneLeft2,coneRight2))
                     {
-                        player2.mySpaceShip.ApplyDamage(DamagePerTickToShip);
+                        currentContestant.mySpaceShip.ApplyDamage(DamagePerTickToShip);
                     }
 
-                    if (MathTool.Get().IsInsideTriangle(player, coneCenter, coneLeft3, coneRight3))
+                    if (MathTool.Get().IsInsideTriangle(playerPosition, coneCenter, coneLeft3, coneRight3))
                     {
-                        player2.mySpaceShip.ApplyDamage(DamagePerTickToShip);
+                        currentContestant.mySpaceShip.ApplyDamage(DamagePerTickToShip);
                     }
                 }
                 #endregion
