@@ -108,7 +108,7 @@ namespace Peldaro.AI
             else if (shadowBonusGoingTo == null || shadowBonusGoingTo.stateBonus == ShadowBonus.BonusState.Disappearing)
             {
                 // Shadow Power too low we go back to shadow mass
-                float dist = float.MaxValue, dist2 = 0.0f;
+                float closestDist = float.MaxValue, bonusDist = 0.0f;
                 ShadowBonus pShadowBonus = null;
 
                 // Picks the nearest bonus still InWorld; Disappearing bonuses are skipped so an
@@ -117,10 +117,10 @@ namespace Peldaro.AI
                 {
                     if (bonus.stateBonus == ShadowBonus.BonusState.InWorld)
                     {
-                        dist2 = (myself.GetPosition() - bonus.GetCenter()).Length();
-                        if (dist2 < dist)
+                        bonusDist = (myself.GetPosition() - bonus.GetCenter()).Length();
+                        if (bonusDist < closestDist)
                         {
-                            dist = dist2;
+                            closestDist = bonusDist;
                             pShadowBonus = bonus;
                         }
                     }
