@@ -107,16 +107,16 @@ namespace Peldaro.Environment
         public Contestant GetRandomContestant()
         {
             int numContestant = GetNumberContestant();
-			int intDest= ranGen.Next(1, numContestant+1);
-			if (intDest > numContestant)
+			int chosenIndex= ranGen.Next(1, numContestant+1);
+			if (chosenIndex > numContestant)
 			{
-				intDest = numContestant;
+				chosenIndex = numContestant;
 			}
 
 			int i = 1;
 			foreach (Contestant cont in this)
 			{
-				if (i == intDest)
+				if (i == chosenIndex)
 				{
 					return cont;
 				}
