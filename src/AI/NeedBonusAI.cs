@@ -193,7 +193,6 @@ namespace Peldaro.AI
                                 if (Percent < 1)
                                 {
                                     directionToLook.Normalize();
-                                    float angularSpeed = (myself as Wanderer).AngularSpeed;
 
                                     myself.Orientation = MathTool.Get().Lerp(myself.Orientation, directionToLook, Percent, 0.005f);
                                     myself.Orientation.Normalize();
@@ -240,7 +239,6 @@ namespace Peldaro.AI
 
                         directionToLook -= conePos;
                         directionToLook.Normalize();
-                        float angularSpeed = (myself as Wanderer).AngularSpeed;
 
                         myself.Orientation = MathTool.Get().Lerp(myself.Orientation, directionToLook, Percent, 0.005f);
                         myself.Orientation.Normalize();

@@ -165,7 +165,6 @@ namespace Peldaro.AI
                     if (t < 1.0f)
                     {
                         directionToLook.Normalize();
-                        float angularSpeed = ((Wanderer)myself).AngularSpeed;
                         myself.Orientation = MathTool.Get().Lerp(myself.Orientation, directionToLook, t, 0.005f);
                         myself.Orientation.Normalize();
                         _angleDirection = (float)Math.Atan2(myself.Orientation.Y, myself.Orientation.X);
