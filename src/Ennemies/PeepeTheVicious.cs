@@ -237,8 +237,7 @@ namespace Peldaro.Ennemies
 
             if (bSpawnMiniPeepe)
             {
-                TimeSpan elapsedSpawn = elapsedTime.ElapsedGameTime;
-                timeSinceLastMiniSpawn += elapsedSpawn;
+                timeSinceLastMiniSpawn += elapsedTime.ElapsedGameTime;
 
                 //Check if it's time to spawn a new mini peepe
                 if (!bSpawnMiniInit || (timeSinceLastMiniSpawn.CompareTo(timeBetweenSpawns) > 0))
