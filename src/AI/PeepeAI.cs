@@ -144,23 +144,23 @@ namespace Peldaro.AI
                     }
                     Vector2 directionPeep = new Vector2(myself.Orientation.X,myself.Orientation.Y);
                     // see in direction of peep, less distance away than the bend
-                    Vector2 directionPlayertoPeep = playerPosition - center;
+                    Vector2 directionPeepToPlayer = playerPosition - center;
 
                     directionPeep.Normalize();
-                    directionPlayertoPeep.Normalize();
+                    directionPeepToPlayer.Normalize();
 
 
                     // The angle lies in [0, pi], and a player is spotted when it is under half the
                     // view angle. No distance limit is checked, and the last player spotted in the
                     // loop is the one charged.
-                    float angleBetweenDirectionAndTarget = (float)Math.Acos(Vector2.Dot(directionPeep, directionPlayertoPeep));
+                    float angleBetweenDirectionAndTarget = (float)Math.Acos(Vector2.Dot(directionPeep, directionPeepToPlayer));
                     if (myself is PeepeTheVicious)
                     {
                         if (angleBetweenDirectionAndTarget < ((PeepeTheVicious)myself).angleViewInRadian / 2)
                         {
                             CurrentState = PeepeState.ChargeOnPlayer;
                             positionToChargeTo = playerPosition;
-                            _wantedOrientation = new Vector3(directionPlayertoPeep.X, directionPlayertoPeep.Y, 0);
+                            _wantedOrientation = new Vector3(directionPeepToPlayer.X, directionPeepToPlayer.Y, 0);
                             _wantedOrientation.Normalize();
                         }
                     }
@@ -170,7 +170,7 @@ namespace Peldaro.AI
                         {
                             CurrentState = PeepeState.ChargeOnPlayer;
                             positionToChargeTo = playerPosition;
-                            _wantedOrientation = new Vector3(directionPlayertoPeep.X, directionPlayertoPeep.Y, 0);
+                            _wantedOrientation = new Vector3(directionPeepToPlayer.X, directionPeepToPlayer.Y, 0);
                             _wantedOrientation.Normalize();
                         }
                     }
