@@ -562,8 +562,8 @@ namespace Peldaro.Gameplay
                 // Target size follows the life ratio plus 0.03, so a cloud near zero life still
                 // keeps 3% of its spawn size. At half life a medium cloud aims for 0.53 * 7.5 =
                 // 3.975.
-                wantedSize.X = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.X;
-                wantedSize.Y = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.Y;
+                wantedSize.X = ((Life / MaxLife) + 0.03f) * baseSizeFixed.X;
+                wantedSize.Y = ((Life / MaxLife) + 0.03f) * baseSizeFixed.Y;
             }
 
             if (IsDieDueToTime)
@@ -722,8 +722,8 @@ namespace Peldaro.Gameplay
 
                     // Same life-to-size rule as the per-second drain, so bullet hits shrink the
                     // cloud too.
-                    wantedSize.X = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.X;
-                    wantedSize.Y = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.Y;
+                    wantedSize.X = ((Life / MaxLife) + 0.03f) * baseSizeFixed.X;
+                    wantedSize.Y = ((Life / MaxLife) + 0.03f) * baseSizeFixed.Y;
                 }
             }
         }

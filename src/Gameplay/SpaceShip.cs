@@ -518,11 +518,11 @@ namespace Peldaro.Gameplay
 			// lost.
 			if (Life == MaxLife)
 			{
-				this.shieldValue = (float)Math.Min(shieldMaxValue, shieldValue + lifeGained);
+				this.shieldValue = Math.Min(shieldMaxValue, shieldValue + lifeGained);
 			}
 			else
 			{
-				this.Life = (float)Math.Min(MaxLife, Life + lifeGained);
+				this.Life = Math.Min(MaxLife, Life + lifeGained);
 			}
 
 			// Every attached companion receives the same full amount.

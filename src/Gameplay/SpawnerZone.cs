@@ -550,8 +550,8 @@ namespace Peldaro.Gameplay
             // reach is distToShip, cut down to the ship's distance from that zone edge. Example:
             // distToShip 10, ship 3 from the left edge and 20 from the right gives x in [ship-3,
             // ship+10].
-            x = (float)minShipZoneCorner.X * (1.0f - randX) + randX * (minShipZoneCorner.X + distX_Right + distX_Left);
-            y = (float)minShipZoneCorner.Y * (1.0f - randY) + randY * (minShipZoneCorner.Y + distY_Bottom + distY_Top);
+            x = minShipZoneCorner.X * (1.0f - randX) + randX * (minShipZoneCorner.X + distX_Right + distX_Left);
+            y = minShipZoneCorner.Y * (1.0f - randY) + randY * (minShipZoneCorner.Y + distY_Bottom + distY_Top);
 
             return new Vector3(x, y, 0.0f);
         }
