@@ -166,8 +166,7 @@ namespace Peldaro
                 basicSpeedParticle *= mySpaceShip.speedFakeFactor;
                 // Rebuilding the vector from its angle keeps only the XY direction at unit length
                 // and drops Z. A front of (3, 4, 1) becomes (0.6, 0.8, 0).
-                double angle = angleFront;
-                Vector3 normPopParticle = new Vector3((float)Math.Cos(angle), (float)Math.Sin(angle), 0f);
+                Vector3 normPopParticle = new Vector3((float)Math.Cos(angleFront), (float)Math.Sin(angleFront), 0f);
                 Vector3 posPopParticle = shipPos + offsetDistanceSpawn * normPopParticle;
 
                 // The trail is fed only while the left stick is deflected, at two particles per

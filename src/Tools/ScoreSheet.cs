@@ -265,8 +265,7 @@ namespace Peldaro.Tools
       
         private string GetChallengeName(ChallengeType challengeType)
         {
-            ChallengeType type = challengeType;
-            switch (type)
+            switch (challengeType)
             {
                 case ChallengeType.ChallengeCloud:
                     {
@@ -292,8 +291,7 @@ namespace Peldaro.Tools
         }
         private List<ScoreInfo> GetScoreListFromChallenge(ChallengeType challengeType)
         {
-            ChallengeType type = challengeType;
-            switch (type)
+            switch (challengeType)
             {
                 case ChallengeType.ChallengeCloud:
                     {
@@ -318,8 +316,7 @@ namespace Peldaro.Tools
         }
         private List<ScoreInfo> GetScoreRefListFromChallenge(ChallengeType challengeType)
         {
-            ChallengeType type = challengeType;
-            switch (type)
+            switch (challengeType)
             {
                 case ChallengeType.ChallengeCloud:
                     {
