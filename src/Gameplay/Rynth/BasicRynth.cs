@@ -191,17 +191,17 @@ namespace Peldaro.Gameplay.Rynth
             // afterwards.
             Game.graphics.GraphicsDevice.RenderState.DepthBufferEnable = false;
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.Begin(PrimitiveType.LineList);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
+            ShadowManager.shadowBatch.Begin(PrimitiveType.LineList);
+            ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.End();
+            ShadowManager.shadowBatch.End();
             Game.graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
