@@ -74,7 +74,7 @@ namespace Peldaro.Gameplay
 		public float shadowModifier = 1.0f;
 		public float baseShieldMaxValue = 100.0f;
 		public float shieldPupperSizeModifier = 3.25f;
-		private Vector3 _wanteOrientationdBeforeCollision = Vector3.Zero;
+		private Vector3 _wantedOrientationBeforeCollision = Vector3.Zero;
 		private Vector3 _nextPositionBeforeCollision = Vector3.Zero;
 		private Vector3 _dist = Vector3.Zero;
 
@@ -234,15 +234,15 @@ namespace Peldaro.Gameplay
 					(float)elapsedTime.ElapsedRealTime.TotalSeconds,
 					speedFakeFactorSpeedIncrease);
 
-				_wanteOrientationdBeforeCollision.X = shipInput.leftStick.X;
-				_wanteOrientationdBeforeCollision.Y = shipInput.leftStick.Y;
+				_wantedOrientationBeforeCollision.X = shipInput.leftStick.X;
+				_wantedOrientationBeforeCollision.Y = shipInput.leftStick.Y;
 
 				// movement
 				float furtiveness = 1.0f - Contestant.stealthFactor;
 				furtiveness = Math.Min(1.0f, furtiveness + 0.25f);
 				// The step is scaled by ElapsedGameTime.Ticks (100 ns units), so Speed is in units
 				// per tick and distance does not depend on frame rate.
-				_nextPositionBeforeCollision = GetPosition() + Speed * furtiveness * elapsedTime.ElapsedGameTime.Ticks * _wanteOrientationdBeforeCollision;
+				_nextPositionBeforeCollision = GetPosition() + Speed * furtiveness * elapsedTime.ElapsedGameTime.Ticks * _wantedOrientationBeforeCollision;
 
 				//position evaluated vector to test all our collision vector!
 				PhysicObject2D gameplayCollided = Game.myWorld.Collide(this, this._nextPositionBeforeCollision, true, false, true, true);
@@ -250,7 +250,7 @@ namespace Peldaro.Gameplay
 				//means we collided we had one last test to do to see if it's an angle or a wall
 				if (gameplayCollided == null)
 				{
-					WantedOrientation = _wanteOrientationdBeforeCollision;
+					WantedOrientation = _wantedOrientationBeforeCollision;
 
 					// WantedOrientationNonZero keeps the last real heading for GetPositionBehindMe
 					// and the companion slots. Near-zero stick vectors are ignored so that heading
@@ -278,7 +278,7 @@ namespace Peldaro.Gameplay
 					if (gameplayCollided == null)
 					{
 						SetPosition(positionAfterCollision);
-						WantedOrientation = _wanteOrientationdBeforeCollision;
+						WantedOrientation = _wantedOrientationBeforeCollision;
 						if (WantedOrientation.Length() > 0.01f)
 						{
 							WantedOrientationNonZero = WantedOrientation;

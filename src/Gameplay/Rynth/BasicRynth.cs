@@ -21,7 +21,7 @@ namespace Peldaro.Gameplay.Rynth
 
         public RynthCell myCell;
         public bool bIsInCell = true;
-        private Vector3 _wanteOrientationdBeforeCollision = Vector3.Zero;
+        private Vector3 _wantedOrientationBeforeCollision = Vector3.Zero;
         private Vector3 _nextPositionBeforeCollision = Vector3.Zero;
         private Vector3 _dist = Vector3.Zero;
 
@@ -109,14 +109,14 @@ namespace Peldaro.Gameplay.Rynth
                 position2D.X = GetCenter().X;
                 position2D.Y = GetCenter().Y;
                 Vector2 wantedOrientation2D = positionWanted2D - position2D;
-                _wanteOrientationdBeforeCollision = new Vector3(wantedOrientation2D, 0.0f);
+                _wantedOrientationBeforeCollision = new Vector3(wantedOrientation2D, 0.0f);
                 // Velocity scales with the distance to the target slot, so the creature slows as
                 // it arrives. Speed is per tick.
-                _nextPositionBeforeCollision = GetPosition() + Speed * elapsedTime.ElapsedGameTime.Ticks * _wanteOrientationdBeforeCollision;
+                _nextPositionBeforeCollision = GetPosition() + Speed * elapsedTime.ElapsedGameTime.Ticks * _wantedOrientationBeforeCollision;
                 PhysicObject2D collided = Game.myWorld.Collide(this, _nextPositionBeforeCollision);
                 if (collided == null)
                 {
-                    WantedOrientation = _wanteOrientationdBeforeCollision;
+                    WantedOrientation = _wantedOrientationBeforeCollision;
                     SetPosition(_nextPositionBeforeCollision);
                 }
                 else
@@ -130,7 +130,7 @@ namespace Peldaro.Gameplay.Rynth
                     if (collided == null)
                     {
                         SetPosition(fixedPosition);
-                        WantedOrientation = _wanteOrientationdBeforeCollision;
+                        WantedOrientation = _wantedOrientationBeforeCollision;
                     }
                 }
                 

@@ -152,7 +152,7 @@ namespace Peldaro.Gameplay.Rynth
 
         public Vector3 WantedOrientation = Vector3.Zero;
 
-        private Vector3 _wanteOrientationdBeforeCollision = Vector3.Zero;
+        private Vector3 _wantedOrientationBeforeCollision = Vector3.Zero;
         private Vector3 _nextPositionBeforeCollision = Vector3.Zero;
 
         private Vector3 _dist = Vector3.Zero;
