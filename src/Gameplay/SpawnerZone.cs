@@ -317,12 +317,10 @@ namespace Peldaro.Gameplay
                     if (Wanderer.Count() < maxSpawn)
                     {
                         //get a random position at the edge, but not too close to the ship
-                        float x_topLeft = Position.Y;
-                        // The x_ values hold Y coordinates and the y_ values hold X coordinates.
-                        // Keep that pairing when editing the edge maths below.
-                        float y_topLeft = Position.X;
-                        float x_bottomRight = Position.Y + Size.Y;
-                        float y_bottomRight = Position.X + Size.X;
+                        float y_topLeft = Position.Y;
+                        float x_topLeft = Position.X;
+                        float y_bottomRight = Position.Y + Size.Y;
+                        float x_bottomRight = Position.X + Size.X;
 
                         Vector3 spawnPos = Vector3.Zero;
                         float distToShip = 0f;
@@ -335,29 +333,27 @@ namespace Peldaro.Gameplay
                         {
                             // Next(0, 11) yields 0 to 10, so there are eleven evenly spaced points
                             // including both corners. A span of 20 gives steps of 2.
-                            spawnPos.Y = x_topLeft + ((x_bottomRight - x_topLeft)/10)*randomNumber.Next(0, 11);
-                            spawnPos.X = y_topLeft;
+                            spawnPos.Y = y_topLeft + ((y_bottomRight - y_topLeft)/10)*randomNumber.Next(0, 11);
+                            spawnPos.X = x_topLeft;
                         }
                         else if (edge == 1)
                         {
-                            spawnPos.Y = x_topLeft + ((x_bottomRight - x_topLeft)/10)*randomNumber.Next(0, 11);
-                            spawnPos.X = y_bottomRight;
+                            spawnPos.Y = y_topLeft + ((y_bottomRight - y_topLeft)/10)*randomNumber.Next(0, 11);
+                            spawnPos.X = x_bottomRight;
                         }
                         else if (edge == 2)
                         {
-                            spawnPos.X = y_topLeft + ((y_bottomRight - y_topLeft)/10)*randomNumber.Next(0, 11);
-                            spawnPos.Y = x_bottomRight;
+                            spawnPos.X = x_topLeft + ((x_bottomRight - x_topLeft)/10)*randomNumber.Next(0, 11);
+                            spawnPos.Y = y_bottomRight;
                         }
                         else if (edge == 3)
                         {
-                            spawnPos.X = y_topLeft + ((y_bottomRight - y_topLeft)/10)*randomNumber.Next(0, 11);
-                            spawnPos.Y = x_topLeft;
+                            spawnPos.X = x_topLeft + ((x_bottomRight - x_topLeft)/10)*randomNumber.Next(0, 11);
+                            spawnPos.Y = y_topLeft;
                         }
 
-                        // A local that hides the shipPos field, so the field keeps its last helper
-                        // value.
-                        Vector3 shipPos = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
-                        distToShip = shipPos.Length();
+                        Vector3 toShip = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
+                        distToShip = toShip.Length();
 
                         // The ship check does not retry. A position within 4 units of the ship
                         // means nothing spawns this tick.
@@ -372,28 +368,28 @@ namespace Peldaro.Gameplay
                     // point farther than 4 units from the ship.
                     float distToShip = 0f;
 
-                    float x_topLeft = Position.Y;
-                    float y_topLeft = Position.X;
-                    float x_bottomRight = Position.Y + Size.Y;
-                    float y_bottomRight = Position.X + Size.X;
+                    float y_topLeft = Position.Y;
+                    float x_topLeft = Position.X;
+                    float y_bottomRight = Position.Y + Size.Y;
+                    float x_bottomRight = Position.X + Size.X;
 
                     Vector3 spawnPos = Vector3.Zero;
 
                     float minDistFromShip = 4f;
                     
                     //top and bot
-                    for (float i = x_topLeft; i < x_bottomRight; i += (x_bottomRight - x_topLeft)/10)
+                    for (float i = y_topLeft; i < y_bottomRight; i += (y_bottomRight - y_topLeft)/10)
                     {
-                        spawnPos.X = y_topLeft;
+                        spawnPos.X = x_topLeft;
                         spawnPos.Y = i;
 
-                        Vector3 shipPos = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
-                        distToShip = shipPos.Length();
+                        Vector3 toShip = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
+                        distToShip = toShip.Length();
 
                         if (distToShip > minDistFromShip)
                             Wanderer.CreateNewWandererAtTowardCenter(spawnPos);
 
-                        spawnPos.X = y_bottomRight;
+                        spawnPos.X = x_bottomRight;
                         spawnPos.Y = i;
 
                         distToShip = (Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos).Length();
@@ -402,23 +398,23 @@ namespace Peldaro.Gameplay
                             Wanderer.CreateNewWandererAtTowardCenter(spawnPos);
                     }
 
-                    for (float i = y_topLeft; i < y_bottomRight; i += (y_bottomRight - y_topLeft) / 10)
+                    for (float i = x_topLeft; i < x_bottomRight; i += (x_bottomRight - x_topLeft) / 10)
                     {
-                        spawnPos.Y = x_bottomRight;
+                        spawnPos.Y = y_bottomRight;
                         spawnPos.X = i;
 
-                        Vector3 shipPos = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
-                        distToShip = shipPos.Length();
+                        Vector3 toShip = Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos;
+                        distToShip = toShip.Length();
 
                         if (distToShip > minDistFromShip)
                             Wanderer.CreateNewWandererAtTowardCenter(spawnPos);
 
                         spawnPos.X = i;
-                        spawnPos.Y = x_topLeft;
+                        spawnPos.Y = y_topLeft;
                         distToShip = (Game.myWorld.GetMainContestant().mySpaceShip.GetCenter() - spawnPos).Length();
 
                         if (distToShip > minDistFromShip)
-                            Wanderer.CreateNewWandererAtTowardCenter(new Vector3(i, x_topLeft, offsetZ));
+                            Wanderer.CreateNewWandererAtTowardCenter(new Vector3(i, y_topLeft, offsetZ));
                     }
                 }
 
