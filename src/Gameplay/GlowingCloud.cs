@@ -210,18 +210,18 @@ namespace Peldaro.Gameplay
                     int horizontal = myRandomGenerator.Next(0, 2);
                     if (horizontal == 0)
                     {
-                        int x = myRandomGenerator.Next(0, 7);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 7);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeMedium;
                         return true;
                     }
                     else
                     {
-                        int x = myRandomGenerator.Next(0, 7);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 7);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeMedium;
                         return true;
@@ -274,21 +274,21 @@ namespace Peldaro.Gameplay
                     int horizontal = myRandomGenerator.Next(0, 2);
                     if (horizontal == 0)
                     {
-                        int x = myRandomGenerator.Next(0, 4);
+                        int row = myRandomGenerator.Next(0, 4);
                         // Big clouds use a 3x3 grid and start half a cell past the patrol span
                         // (-0.5 or 4.5), then move through 0..4. The row comes from Next(0, 4), so
                         // it is 0..3.
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, x), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, x), spawnZone.Level.GetPositionOnGrid(3, 3, 4, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, row), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, row), spawnZone.Level.GetPositionOnGrid(3, 3, 4, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeBig;
                         return true;
                     }
                     else
                     {
-                        int x = myRandomGenerator.Next(0, 4);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, x), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, x), spawnZone.Level.GetPositionOnGrid(3, 3, 0, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 4);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, row), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, row), spawnZone.Level.GetPositionOnGrid(3, 3, 0, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeBig;
                         return true;
