@@ -95,14 +95,14 @@ namespace Peldaro.GameState
                     // so the longer text ends 50 pixels left of center and the shorter one lines
                     // up with its start. E.g. on 800 wide with widths 200 and 260, x = min(150,
                     // 90) = 90.
-                    float width = System.Math.Min(Game.GraphicsDevice.Viewport.Width / 2.0f - xMargin -
+                    float leftX = System.Math.Min(Game.GraphicsDevice.Viewport.Width / 2.0f - xMargin -
                                                 FontDrawer.Get().GetPescaSize(scoreCloudTxt).X,
                                                 Game.GraphicsDevice.Viewport.Width / 2.0f - xMargin -
                                                 FontDrawer.Get().GetPescaSize(scoreBalletTxt).X);
-                    this.scoreCloudPos = new Vector2(width, Game.GraphicsDevice.Viewport.Height / 2.0f + 20 + offsety);
+                    this.scoreCloudPos = new Vector2(leftX, Game.GraphicsDevice.Viewport.Height / 2.0f + 20 + offsety);
                     // Ballet sits above center, so its own height is subtracted to keep a 40 pixel
                     // gap between it and Cloud.
-                    this.scoreBalletPos = new Vector2(width, Game.GraphicsDevice.Viewport.Height / 2.0f - 20 -
+                    this.scoreBalletPos = new Vector2(leftX, Game.GraphicsDevice.Viewport.Height / 2.0f - 20 -
                                                 FontDrawer.Get().GetPescaSize(scoreBalletTxt).Y + offsety);
 
                     this.scoreEyePos = new Vector2(Game.GraphicsDevice.Viewport.Width / 2.0f + xMargin,
