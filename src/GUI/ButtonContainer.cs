@@ -165,20 +165,20 @@ namespace Peldaro.GUI
         {
             // Every held button gets OnClick. If more than one were held, each would receive a
             // click.
-            foreach (Button cpt in this.allButtons)
+            foreach (Button button in this.allButtons)
             {
-                if (cpt.IsHeld)
+                if (button.IsHeld)
                 {
-                    this.OnClick(cpt);
+                    this.OnClick(button);
                 }
             }
         }
 
         public void Draw()
         {
-            foreach (Button cpt in this.allButtons)
+            foreach (Button button in this.allButtons)
             {
-                cpt.Draw();
+                button.Draw();
             }
         }
 

@@ -112,8 +112,8 @@ namespace Peldaro.Gameplay
 
 			//sa physique
 			myPhysics = new List<PhysicObject2D>();
-			var phy0 = new PhysicObject2D(Game, this.GetPosition(), this.GetSize(), this);
-			myPhysics.Add(phy0);
+			var shipPhysics = new PhysicObject2D(Game, this.GetPosition(), this.GetSize(), this);
+			myPhysics.Add(shipPhysics);
 
 			// set base ship speed
 			Speed = NormalSpeed;

@@ -83,9 +83,9 @@ namespace Peldaro.Tools
                 shelter.Draw();
             }
 
-            foreach (TheHalfEye the in halfEyeList)
+            foreach (TheHalfEye halfEye in halfEyeList)
             {
-                the.Draw();
+                halfEye.Draw();
             }
 
             foreach (QuadEffect qEffect in quadEffectList)
