@@ -92,7 +92,7 @@ namespace Peldaro.GameState
             }
             else if (myState == CreditsState.Appearing1)
             {
-                // Input is ignored until the fade reaches Set, so A cannot skip a page while the
+                // Input is ignored until the fade reaches OnHold, so A cannot skip a page while the
                 // fade is still running.
                 if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                 {

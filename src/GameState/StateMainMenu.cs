@@ -126,7 +126,7 @@ namespace Peldaro.GameState
         {
             if (SoundManager.IsDeployed)
                 SoundManager.Get().Update();
-            // The shader settings are advanced before the state checks, so the Still test below
+            // The shader settings are advanced before the state checks, so the OnHold test below
             // sees this frame's progress.
             Game.scatteringSettings.Update(elapsedTime);
 
@@ -152,14 +152,14 @@ namespace Peldaro.GameState
                 {
                     SetAllAlpha(t);
                 }
-                // Leaving Appearing waits on the shader reaching Still, not on the timer above.
+                // Leaving Appearing waits on the shader reaching OnHold, not on the timer above.
                 if (Game.scatteringSettings.myState == ScatteringSettings.SettingState.OnHold)
                     myState = StateMain.Normal;
 
             }
             else if (myState == StateMain.Normal)
             {
-                // Each branch only starts the next transition once the current one is Still, so
+                // Each branch only starts the next transition once the current one is OnHold, so
                 // the two parameter sets alternate, each lasting its own four second duration.
                 if (myNormalState == NormalState.SwitchingToInversed)
                 {

@@ -103,7 +103,7 @@ namespace Peldaro.GameState
                 timeSinceBegin += elapsedTime.ElapsedGameTime;
 
                 // This phase counts time itself; the next phases wait for the shader to return to
-                // Normal after each ChangeShaderParameters.
+                // OnHold after each ChangeShaderParameters.
                 if (timeSinceBegin.CompareTo(timeToRemoveIxbeNia) > 0)
                 {
                     Game.scatteringSettings.ChangeShaderParameters(1.34f, 0.2f, 1.05f, 0.1f, timeToSwitchToBallet);
@@ -233,7 +233,7 @@ namespace Peldaro.GameState
                 if (myBalletState == BalletState.Appearing)
                 {
                     // Fraction of timeBalletStayStill passed: 0.15 s of 0.3 s gives 0.5, alpha
-                    // 127. Before the shader is Normal, timeSinceBegin stays 0 and Continue is
+                    // 127. Before the shader is OnHold, timeSinceBegin stays 0 and Continue is
                     // invisible.
                     float transparency = (float)((double)timeSinceBegin.Ticks / (double)timeBalletStayStill.Ticks);
                     myColor = new Color(255, 255, 255, (byte)(transparency * 255));
