@@ -312,7 +312,7 @@ namespace Peldaro.Gameplay
 				_angleDirection = (float)Math.Atan2(Orientation.Y, Orientation.X);
 				// The atan2 angle is measured from +X, so 90° is subtracted. Heading (0,1) gives
 				// atan2 = π/2 and rotation 0.
-				_angleDirection -= ((float)(Math.PI * 0.5f));
+				_angleDirection -= MathHelper.PiOver2;
 				myDisplay.SetRotation(0, 0, _angleDirection);
 			}
 
@@ -405,8 +405,8 @@ namespace Peldaro.Gameplay
 				WantedOrientationNonZero = Vector3.UnitY;
 			WantedOrientationNonZero.Normalize();
 
-			Vector3 right = Vector3.Transform(WantedOrientationNonZero, Quaternion.CreateFromAxisAngle(Vector3.UnitZ, (float)(Math.PI * 0.5)));
-			Vector3 left = Vector3.Transform(WantedOrientationNonZero, Quaternion.CreateFromAxisAngle(Vector3.UnitZ, -(float)(Math.PI * 0.5)));
+			Vector3 right = Vector3.Transform(WantedOrientationNonZero, Quaternion.CreateFromAxisAngle(Vector3.UnitZ, MathHelper.PiOver2));
+			Vector3 left = Vector3.Transform(WantedOrientationNonZero, Quaternion.CreateFromAxisAngle(Vector3.UnitZ, -MathHelper.PiOver2));
 
 			foreach (BasicRynth rynth in allAttachedRynth)
 			{
