@@ -367,18 +367,18 @@ namespace Peldaro.Gameplay
             }
         }
 
-        private static int i = 0;
+        private static int countOfKind = 0;
         public static int Count(PatrolType patrolTypeToCount, SizeCloud sizeCloud)
         {
             // Reuses a static field as the counter, so it is reset here on every call.
-            i = 0;
+            countOfKind = 0;
             foreach (GlowingCloud cloud in allGlowingClouds)
             {
                 if (cloud.IsInWorld && cloud.patrolType == patrolTypeToCount && cloud.sizeCloud == sizeCloud)
-                    i++;
+                    countOfKind++;
             }
 
-            return i;
+            return countOfKind;
         }
 
         #endregion

@@ -50,7 +50,7 @@ namespace Peldaro.Gameplay.Rynth
         /// <summary>
         /// Shared scratch counter for Count; it is static, so overlapping calls would share it.
         /// </summary>
-        static int i;
+        static int countInWorld;
 
         /// <summary>
         /// Must run before any constructor, because each instance draws its colour from
@@ -141,13 +141,13 @@ namespace Peldaro.Gameplay.Rynth
 
         public static int Count()
         {
-            i = 0;
+            countInWorld = 0;
             foreach (RynthExplosion cur in allRynthExplosion)
             {
                 if (cur.IsInWorld)
-                    ++i;
+                    ++countInWorld;
             }
-            return i;
+            return countInWorld;
         }
 
         public Vector3 WantedOrientation = Vector3.Zero;
