@@ -210,18 +210,18 @@ namespace Peldaro.Gameplay
                     int horizontal = myRandomGenerator.Next(0, 2);
                     if (horizontal == 0)
                     {
-                        int x = myRandomGenerator.Next(0, 7);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 7);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeMedium;
                         return true;
                     }
                     else
                     {
-                        int x = myRandomGenerator.Next(0, 7);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 7, x), spawnZone.Level.GetPositionOnGrid(6, 6, 0, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 7);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), SizeCloudMedium * Vector2.One, 0.7f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(6, 6, 7, row), spawnZone.Level.GetPositionOnGrid(6, 6, 0, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeMedium;
                         return true;
@@ -274,21 +274,21 @@ namespace Peldaro.Gameplay
                     int horizontal = myRandomGenerator.Next(0, 2);
                     if (horizontal == 0)
                     {
-                        int x = myRandomGenerator.Next(0, 4);
+                        int row = myRandomGenerator.Next(0, 4);
                         // Big clouds use a 3x3 grid and start half a cell past the patrol span
                         // (-0.5 or 4.5), then move through 0..4. The row comes from Next(0, 4), so
                         // it is 0..3.
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, x), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, x), spawnZone.Level.GetPositionOnGrid(3, 3, 4, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, row), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, -0.5f, row), spawnZone.Level.GetPositionOnGrid(3, 3, 4, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeBig;
                         return true;
                     }
                     else
                     {
-                        int x = myRandomGenerator.Next(0, 4);
-                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, x), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
-                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, x), spawnZone.Level.GetPositionOnGrid(3, 3, 0, x), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
+                        int row = myRandomGenerator.Next(0, 4);
+                        cloud.SetInWorld(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, row), SizeCloudBig * Vector2.One, 0.5f, spawnZone);
+                        cloud.SetPatrol(spawnZone.Level.GetPositionOnGrid(3, 3, 4.5f, row), spawnZone.Level.GetPositionOnGrid(3, 3, 0, row), GetPatrolSpeedFromDifficulty(spawnZone.DifficultyLevel));
                         cloud.patrolType = PatrolType.patrolHorizontal;
                         cloud.sizeCloud = SizeCloud.sizeBig;
                         return true;
@@ -367,18 +367,18 @@ namespace Peldaro.Gameplay
             }
         }
 
-        private static int i = 0;
+        private static int countOfKind = 0;
         public static int Count(PatrolType patrolTypeToCount, SizeCloud sizeCloud)
         {
             // Reuses a static field as the counter, so it is reset here on every call.
-            i = 0;
+            countOfKind = 0;
             foreach (GlowingCloud cloud in allGlowingClouds)
             {
                 if (cloud.IsInWorld && cloud.patrolType == patrolTypeToCount && cloud.sizeCloud == sizeCloud)
-                    i++;
+                    countOfKind++;
             }
 
-            return i;
+            return countOfKind;
         }
 
         #endregion
@@ -562,8 +562,8 @@ namespace Peldaro.Gameplay
                 // Target size follows the life ratio plus 0.03, so a cloud near zero life still
                 // keeps 3% of its spawn size. At half life a medium cloud aims for 0.53 * 7.5 =
                 // 3.975.
-                wantedSize.X = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.X;
-                wantedSize.Y = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.Y;
+                wantedSize.X = ((Life / MaxLife) + 0.03f) * baseSizeFixed.X;
+                wantedSize.Y = ((Life / MaxLife) + 0.03f) * baseSizeFixed.Y;
             }
 
             if (IsDieDueToTime)
@@ -722,8 +722,8 @@ namespace Peldaro.Gameplay
 
                     // Same life-to-size rule as the per-second drain, so bullet hits shrink the
                     // cloud too.
-                    wantedSize.X = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.X;
-                    wantedSize.Y = (((float)Life / (float)MaxLife) + 0.03f) * baseSizeFixed.Y;
+                    wantedSize.X = ((Life / MaxLife) + 0.03f) * baseSizeFixed.X;
+                    wantedSize.Y = ((Life / MaxLife) + 0.03f) * baseSizeFixed.Y;
                 }
             }
         }

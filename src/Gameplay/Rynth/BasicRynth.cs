@@ -21,7 +21,7 @@ namespace Peldaro.Gameplay.Rynth
 
         public RynthCell myCell;
         public bool bIsInCell = true;
-        private Vector3 _wanteOrientationdBeforeCollision = Vector3.Zero;
+        private Vector3 _wantedOrientationBeforeCollision = Vector3.Zero;
         private Vector3 _nextPositionBeforeCollision = Vector3.Zero;
         private Vector3 _dist = Vector3.Zero;
 
@@ -109,14 +109,14 @@ namespace Peldaro.Gameplay.Rynth
                 position2D.X = GetCenter().X;
                 position2D.Y = GetCenter().Y;
                 Vector2 wantedOrientation2D = positionWanted2D - position2D;
-                _wanteOrientationdBeforeCollision = new Vector3(wantedOrientation2D, 0.0f);
+                _wantedOrientationBeforeCollision = new Vector3(wantedOrientation2D, 0.0f);
                 // Velocity scales with the distance to the target slot, so the creature slows as
                 // it arrives. Speed is per tick.
-                _nextPositionBeforeCollision = GetPosition() + Speed * elapsedTime.ElapsedGameTime.Ticks * _wanteOrientationdBeforeCollision;
+                _nextPositionBeforeCollision = GetPosition() + Speed * elapsedTime.ElapsedGameTime.Ticks * _wantedOrientationBeforeCollision;
                 PhysicObject2D collided = Game.myWorld.Collide(this, _nextPositionBeforeCollision);
                 if (collided == null)
                 {
-                    WantedOrientation = _wanteOrientationdBeforeCollision;
+                    WantedOrientation = _wantedOrientationBeforeCollision;
                     SetPosition(_nextPositionBeforeCollision);
                 }
                 else
@@ -130,7 +130,7 @@ namespace Peldaro.Gameplay.Rynth
                     if (collided == null)
                     {
                         SetPosition(fixedPosition);
-                        WantedOrientation = _wanteOrientationdBeforeCollision;
+                        WantedOrientation = _wantedOrientationBeforeCollision;
                     }
                 }
                 
@@ -191,17 +191,17 @@ namespace Peldaro.Gameplay.Rynth
             // afterwards.
             Game.graphics.GraphicsDevice.RenderState.DepthBufferEnable = false;
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.Begin(PrimitiveType.LineList);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
+            ShadowManager.shadowBatch.Begin(PrimitiveType.LineList);
+            ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(pointy, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botRight2, Color.Black);
+            ShadowManager.shadowBatch.AddVertex(botLeft2, Color.Black);
 
-            global::Peldaro.Procedural_Graphics.ShadowManager.shadowBatch.End();
+            ShadowManager.shadowBatch.End();
             Game.graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
