@@ -1316,15 +1316,15 @@ namespace Peldaro.Levels
             float distestRightX = Math.Abs(shipPos.X - BottomLeftCornerSafe.X - SizeSafe.X);
             float distestTopY = Math.Abs(shipPos.Y - BottomLeftCornerSafe.Y - SizeSafe.Y);
             float distestDownY = Math.Abs(shipPos.Y - BottomLeftCornerSafe.Y);
-            float distBottom = Math.Min(distToShip, distestLeftX);
-            float distLeft = Math.Min(distToShip, distestDownY);
+            float distLeft = Math.Min(distToShip, distestLeftX);
+            float distBottom = Math.Min(distToShip, distestDownY);
             float distRight = Math.Min(distToShip, distestRightX);
             float distTop = Math.Min(distToShip, distestTopY);
 
-            Vector2 BottomLeft = new Vector2(shipPos.X - distBottom, shipPos.Y - distLeft);
+            Vector2 BottomLeft = new Vector2(shipPos.X - distLeft, shipPos.Y - distBottom);
             // Lerp across the box, whose width is the left plus the right reach.
-            float xGreen = BottomLeft.X * (1 - xSpawnVal) + xSpawnVal * (BottomLeft.X + distRight + distBottom);
-            float yGreen = BottomLeft.Y * (1 - ySpawnVal) + ySpawnVal * (BottomLeft.Y + distLeft + distTop);
+            float xGreen = BottomLeft.X * (1 - xSpawnVal) + xSpawnVal * (BottomLeft.X + distRight + distLeft);
+            float yGreen = BottomLeft.Y * (1 - ySpawnVal) + ySpawnVal * (BottomLeft.Y + distBottom + distTop);
             return new Vector3(xGreen, yGreen, 0);
         }
 
