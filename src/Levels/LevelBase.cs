@@ -662,7 +662,7 @@ namespace Peldaro.Levels
                 // -Fade level Instructions
 
                 // Fade continue
-                texContinueColor = new Color(255, 255, 255, (byte)(((float)(1.0f - factor)) * 255));
+                texContinueColor = new Color(255, 255, 255, (byte)((1.0f - factor) * 255));
                 BackgroundBatch.Begin();
                 BackgroundBatch.Draw(textureContinue, texContinuePos, texContinueColor);
 
@@ -1416,13 +1416,13 @@ namespace Peldaro.Levels
             float offsetFromCenter = 75;
             // The high-score names end 40 px right of centre (115 - 75), and the point column
             // starts 190 px right of centre.
-            Vector2 sheetPos = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - sizeSheet.X - offsetFromCenter + sizebetween), (float)(myGame.GraphicsDevice.Viewport.Height / 2.0f - 50));
+            Vector2 sheetPos = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - sizeSheet.X - offsetFromCenter + sizebetween, myGame.GraphicsDevice.Viewport.Height / 2.0f - 50);
             Color colorSheet = new Color(Color.Black, alphaColor.A);
             string latestScore = "";
             if (LoadSaveManager.allScores != null)
                 latestScore = "- " + GetDrawableScore(LoadSaveManager.allScores.latestScore) + " -";
             // The latest score is centred 50 px above the list.
-            Vector2 posScoreSheet = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(latestScore, FontDrawer.Get().fontBatchPescaBig).X / 2), sheetPos.Y - 50);
+            Vector2 posScoreSheet = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(latestScore, FontDrawer.Get().fontBatchPescaBig).X / 2, sheetPos.Y - 50);
             FontDrawer.Get().DrawFont(latestScore, posScoreSheet, colorSheet, FontDrawer.Get().fontBatchPescaBig);
             FontDrawer.Get().DrawPesca(sheetSingle, sheetPos, colorSheet);
             string sheetNbPoint;
@@ -1430,7 +1430,7 @@ namespace Peldaro.Levels
                 sheetNbPoint = LoadSaveManager.allScores.GetTitleList(challengeType);
             else
                 sheetNbPoint = "";
-            Vector2 sheetNbPointPos = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f + offsetFromCenter + sizebetween), sheetPos.Y);
+            Vector2 sheetNbPointPos = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f + offsetFromCenter + sizebetween, sheetPos.Y);
             FontDrawer.Get().DrawPesca(sheetNbPoint, sheetNbPointPos, colorSheet);
         }
 
@@ -1475,7 +1475,7 @@ namespace Peldaro.Levels
         {
             if (scoreToIncrease != 0)
             {
-                Vector2 bottomCenter = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2f), (float)myGame.GraphicsDevice.Viewport.Height - 160);
+                Vector2 bottomCenter = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2f, (float)myGame.GraphicsDevice.Viewport.Height - 160);
                 // The angle lies between -0.3π and -0.7π, a cone around straight up. Screen Y
                 // grows downwards, so a negative sine makes the text rise away from the score
                 // sheet.
@@ -1526,12 +1526,12 @@ namespace Peldaro.Levels
             {
 
                 // Map -1..1 to 0..width. On a 1280-wide viewport, x = 0 gives 640.
-                float factor = (float)(pos.X + 1) / 2;
+                float factor = (pos.X + 1) / 2;
                 float xSceenPos = (factor) * myGame.GraphicsDevice.Viewport.Width;
 
-                factor = (float)(pos.Y + 1) / 2;
+                factor = (pos.Y + 1) / 2;
                 // Screen Y is flipped because normalised Y points up: y = 1 maps to pixel row 0.
-                float ySceenPos = (1.0f - (float)(factor)) * myGame.GraphicsDevice.Viewport.Height;
+                float ySceenPos = (1.0f - factor) * myGame.GraphicsDevice.Viewport.Height;
 
                 Vector2 textPos = new Vector2(xSceenPos, ySceenPos);
                 double angleGoal = randomNumber.NextDouble() * Math.PI * 2;
@@ -1568,7 +1568,7 @@ namespace Peldaro.Levels
             if (LoadSaveManager.allScores != null)
                 scoreStr = GetDrawableScore(LoadSaveManager.allScores.latestScore);
             // Horizontally centred and 300 px from the top.
-            Vector2 posScore = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(scoreStr, FontDrawer.Get().fontBatchPescaHuge).X / 2), 300);
+            Vector2 posScore = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(scoreStr, FontDrawer.Get().fontBatchPescaHuge).X / 2, 300);
             // Outline score
             Color outlinecolor = Color.Black;
             outlinecolor.A = myColor.A;
