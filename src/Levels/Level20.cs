@@ -392,8 +392,7 @@ namespace Peldaro.Levels
         {
 
             // The ship starts 15 units down and 15 units left of Center, at the lower left.
-            Vector3 SpawnPointBL = Center + (Vector3.UnitY + Vector3.UnitX) * -15f;
-            return SpawnPointBL;
+            return Center + (Vector3.UnitY + Vector3.UnitX) * -15f;
 
         }
 

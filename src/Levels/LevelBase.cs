@@ -1387,8 +1387,7 @@ namespace Peldaro.Levels
             {
                 // Needs LoadContent to have run first, because cultureInfoEnglish is only created
                 // there.
-                string scoreStr = scoreToDraw.ToString("C0", cultureInfoEnglish);
-                return scoreStr;
+                return scoreToDraw.ToString("C0", cultureInfoEnglish);
             }
             else if (scoreToDraw.Equals(float.NaN))
                 return "--";

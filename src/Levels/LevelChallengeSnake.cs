@@ -225,8 +225,7 @@ namespace Peldaro.Levels
             int bonusIncrement = 5;
 
             int b = Math.Min(nbBonusTaken, maxBonus);
-            float value = (float)(Math.Pow(1.1, ((double)b / (double)bonusIncrement)));
-            return value;
+            return (float)(Math.Pow(1.1, ((double)b / (double)bonusIncrement)));
         }
 
         /*
