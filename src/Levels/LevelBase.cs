@@ -1483,13 +1483,13 @@ namespace Peldaro.Levels
                 angleGoalVec.Normalize();
                 if (scoreToIncrease > 0)
                 {
-                    TextFeedbackFading text1 = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.White, "+" + scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
-                    myGame.Components.Add(text1);
+                    TextFeedbackFading textFB = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.White, "+" + scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
+                    myGame.Components.Add(textFB);
                 }
                 else
                 {
-                    TextFeedbackFading text1 = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.Black, scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
-                    myGame.Components.Add(text1);
+                    TextFeedbackFading textFB = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.Black, scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
+                    myGame.Components.Add(textFB);
                 }
             }
         }
