@@ -243,7 +243,7 @@ namespace Peldaro.Levels
             nextLevel = new Level11(myGame);
         }
 
-        public override Microsoft.Xna.Framework.Vector3 GetShipSpawnPoint()
+        public override Vector3 GetShipSpawnPoint()
         {
             return Center;
         }

@@ -12,8 +12,8 @@ namespace Peldaro.Levels
     /// </summary>
     public class Level19 : LevelBase
     {
-               public List<global::Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<global::Peldaro.Gameplay.Rynth.BasicRynth>();
-               public List<global::Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<global::Peldaro.Ennemies.TheHalfEye>();
+               public List<Gameplay.Rynth.BasicRynth> allRynths = new List<Gameplay.Rynth.BasicRynth>();
+               public List<Ennemies.TheHalfEye> allHalfEye = new List<Ennemies.TheHalfEye>();
                
         public Level19(Peldaro in_game) : base(in_game)
         {
@@ -251,7 +251,7 @@ namespace Peldaro.Levels
                    }
         }
 
-        public override void Update(Microsoft.Xna.Framework.GameTime elapsedTime)
+        public override void Update(GameTime elapsedTime)
         {
                    // Entities stay frozen unless the level is running. The base update still runs
                    // in every state.

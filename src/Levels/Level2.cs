@@ -12,8 +12,8 @@ namespace Peldaro.Levels
     public class Level2 : LevelBase
     {
 
-        public List<global::Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<global::Peldaro.Gameplay.Rynth.BasicRynth>();
-        public List<global::Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<global::Peldaro.Ennemies.TheHalfEye>();
+        public List<Gameplay.Rynth.BasicRynth> allRynths = new List<Gameplay.Rynth.BasicRynth>();
+        public List<Ennemies.TheHalfEye> allHalfEye = new List<Ennemies.TheHalfEye>();
 
                public Level2( Peldaro in_game) : base(in_game)
         {
@@ -129,7 +129,7 @@ namespace Peldaro.Levels
                    }
         }
 
-        public override void Update(Microsoft.Xna.Framework.GameTime elapsedTime)
+        public override void Update(GameTime elapsedTime)
         {
                    // Entities only update while the level is running; the base update always runs.
                    if (myState == LevelState.LevelRunning)

@@ -97,7 +97,7 @@ namespace Peldaro.Levels
             newPeep.bSpawnMiniPeepe = true;
             newPeep.nbMiniToSpawn = nbOfPerp;
             newPeep.AngularSpeed = angularSpeed;
-            newPeep.changeColor(Microsoft.Xna.Framework.Graphics.Color.White, alpha);
+            newPeep.changeColor(Color.White, alpha);
             allPeepe.Add(newPeep);
 
             // Spawns shelters in the safe zone, one every 7.5 seconds.

@@ -51,7 +51,7 @@ namespace Peldaro.Levels
 
             SpawnerZone newSpawnZone = new SpawnerZone(myGame, this, BottomLeftCornerSafe, SizeSafe, SpawnerZone.SpawnType.SpawnShelterLevel6, 0.5f);
             // One spawn every 7.5 seconds.
-            newSpawnZone.TimeBetweenSpawns = new System.TimeSpan(0, 0, 0, 7,500);
+            newSpawnZone.TimeBetweenSpawns = new TimeSpan(0, 0, 0, 7,500);
             allSpawnZone.Add(newSpawnZone);
 
             // Load the instructions

@@ -78,7 +78,7 @@ namespace Peldaro.Levels
             allSpawnZone.Add(spawnWanderingEye);
 			
 			if (textureInstructions == null)
-                textureInstructions = myGame.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Images/InstructionChallengeEyes");
+                textureInstructions = myGame.Content.Load<Texture2D>("Images/InstructionChallengeEyes");
         }
 		
 		protected override void Dispose(bool disposing)

@@ -117,7 +117,7 @@ namespace Peldaro.Levels
             // null, such as textureInstructions.
             StartLevel();
 
-            ChallengeType = global::Peldaro.Tools.ScoreSheet.ChallengeType.ChallengeWarz;
+            ChallengeType = Tools.ScoreSheet.ChallengeType.ChallengeWarz;
         }
 
         public override void StartLevel()
