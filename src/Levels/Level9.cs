@@ -70,25 +70,25 @@ namespace Peldaro.Levels
             float fireRate = 0.002f;
             TheHalfEye eye1 = new TheHalfEye(myGame, posHalfEyeUpLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed:fireRate, in_coneSize:attackDistance, in_coneWidth:trackDistance);
             eye1.Angle = -2.35619449f; //-3 PI / 4            -2.35619449f = -3 pi/4          (random angle)
-            eye1.SetRotation(-1.57079632679f, 0, eye1.Angle); // -PI/2
+            eye1.SetRotation(-MathHelper.PiOver2, 0, eye1.Angle);
             eye1.DamagePerTickToShadows = 0.05f;
             eye1.changeColor(Color.White, 75);
 
             TheHalfEye eye2 = new TheHalfEye(myGame, posHalfEyeDownLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
             eye2.Angle = 0.785398224f; //pi/4                0.785398224f = pi/4             (random angle)
-            eye2.SetRotation(-1.57079632679f, 0, eye2.Angle); // -PI/2
+            eye2.SetRotation(-MathHelper.PiOver2, 0, eye2.Angle);
             eye2.DamagePerTickToShadows = 0.05f;
             eye2.changeColor(Color.White, 75);
 
             TheHalfEye eye3 = new TheHalfEye(myGame, posHalfEyeDownRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
             eye3.Angle = -2.35619449f; //-3 PI / 4       (random angle)
-            eye3.SetRotation(-1.57079632679f, 0, eye3.Angle); // -PI/2
+            eye3.SetRotation(-MathHelper.PiOver2, 0, eye3.Angle);
             eye3.DamagePerTickToShadows = 0.05f;
             eye3.changeColor(Color.White, 75);
 
             TheHalfEye eye4 = new TheHalfEye(myGame, posHalfEyeUpRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
             eye4.Angle = 0.785398224f; //pi/4       (random angle)
-            eye4.SetRotation(-1.57079632679f, 0, eye4.Angle); // -PI/2
+            eye4.SetRotation(-MathHelper.PiOver2, 0, eye4.Angle);
             eye4.DamagePerTickToShadows = 0.05f;
             eye4.changeColor(Color.White, 75);
 
