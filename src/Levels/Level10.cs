@@ -59,34 +59,34 @@ namespace Peldaro.Levels
             Vector3 halfEye1 = GetPositionOnGrid(5, 5, 4, 2);
             Vector2 eyeSize = Vector2.One;
             float oscilationSpeed = 0.0055f;
-            float boundaryOfOscilation = 25;
+            float coneWidth = 25;
             float distanceForAttack = 18.5f;
 
             // Four eyes are built and configured, but only halfEye2j and halfEye3j go into
             // allHalfEye, so only those two are updated and drawn; the other two are disposed
             // at once.
-            TheHalfEye halfEye1j = new TheHalfEye(myGame, halfEye1, eyeSize, 0, oscilationSpeed, distanceForAttack, boundaryOfOscilation);
+            TheHalfEye halfEye1j = new TheHalfEye(myGame, halfEye1, eyeSize, 0, oscilationSpeed, distanceForAttack, coneWidth);
             halfEye1j.Angle = -MathHelper.PiOver2;
             halfEye1j.SetRotation(-MathHelper.PiOver2, 0, halfEye1j.Angle);
             halfEye1j.DamagePerTickToShadows = 0.05f;
             halfEye1j.changeColor(Color.White, 55);
 
             Vector3 halfEye2 = GetPositionOnGrid(5, 5, 2, 2);
-            TheHalfEye halfEye2j = new TheHalfEye(myGame, halfEye2, eyeSize, 0, oscilationSpeed, distanceForAttack, boundaryOfOscilation);
+            TheHalfEye halfEye2j = new TheHalfEye(myGame, halfEye2, eyeSize, 0, oscilationSpeed, distanceForAttack, coneWidth);
             halfEye2j.Angle = MathHelper.PiOver2;
             halfEye2j.SetRotation(-MathHelper.PiOver2, 0, halfEye2j.Angle);
             halfEye2j.DamagePerTickToShadows = 0.05f;
             halfEye2j.changeColor(Color.White, 55);
 
             Vector3 halfEye3 = GetPositionOnGrid(5, 5, 4, 4);
-            TheHalfEye halfEye3j = new TheHalfEye(myGame, halfEye3, eyeSize, 0, oscilationSpeed, distanceForAttack, boundaryOfOscilation);
+            TheHalfEye halfEye3j = new TheHalfEye(myGame, halfEye3, eyeSize, 0, oscilationSpeed, distanceForAttack, coneWidth);
             halfEye3j.Angle = -MathHelper.PiOver2;
             halfEye3j.SetRotation(-MathHelper.PiOver2, 0, halfEye3j.Angle);
             halfEye3j.DamagePerTickToShadows = 0.05f;
             halfEye3j.changeColor(Color.White, 55);
 
             Vector3 halfEye4 = GetPositionOnGrid(5, 5, 2, 4);
-            TheHalfEye halfEye4j = new TheHalfEye(myGame, halfEye4, eyeSize, 0, oscilationSpeed, distanceForAttack, boundaryOfOscilation);
+            TheHalfEye halfEye4j = new TheHalfEye(myGame, halfEye4, eyeSize, 0, oscilationSpeed, distanceForAttack, coneWidth);
             halfEye4j.Angle = MathHelper.Pi;
             halfEye4j.SetRotation(-MathHelper.PiOver2, 0, halfEye4j.Angle);
             halfEye4j.DamagePerTickToShadows = 0.05f;

@@ -56,11 +56,11 @@ namespace Peldaro.Levels
             Vector2 halfEyeSize = Vector2.One;
             // These three settings are shared by all four sentinels, so changing one changes them
             // all alike.
-            float initialLookDelta = 35;
-            float lookAtCorridorWid = 45;
+            float coneWidth = 35;
+            float coneSize = 45;
             float rotSpeed = 0.0022f;
 
-            TheHalfEye halfEye1 = new TheHalfEye(myGame, halfEyePos1, halfEyeSize, 0, rotSpeed, lookAtCorridorWid, initialLookDelta);
+            TheHalfEye halfEye1 = new TheHalfEye(myGame, halfEyePos1, halfEyeSize, 0, rotSpeed, coneSize, coneWidth);
             // Angles alternate between -3π/4 and π/4 across the corner eyes. SetRotation reads
             // Angle, so Angle must be set first.
             halfEye1.Angle = -3.0f * (float)Math.PI / 4;
@@ -68,7 +68,7 @@ namespace Peldaro.Levels
             halfEye1.DamagePerTickToShadows = 0.05f;
             halfEye1.changeColor(Color.White, 75);
 
-            TheHalfEye halfEye2 = new TheHalfEye(myGame, halfEyePos2, halfEyeSize, 0, rotSpeed, lookAtCorridorWid, initialLookDelta);
+            TheHalfEye halfEye2 = new TheHalfEye(myGame, halfEyePos2, halfEyeSize, 0, rotSpeed, coneSize, coneWidth);
             halfEye2.Angle = (float)Math.PI / 4;
             halfEye2.SetRotation(-(float)Math.PI / 2, 0, halfEye2.Angle);
             halfEye2.DamagePerTickToShadows = 0.05f;
@@ -76,13 +76,13 @@ namespace Peldaro.Levels
 
             // halfEye3 is placed at halfEyePos4 and halfEye4 at halfEyePos3. Each angle goes with
             // the position passed to its constructor, not with the variable's number.
-            TheHalfEye halfEye3 = new TheHalfEye(myGame, halfEyePos4, halfEyeSize, 0, rotSpeed, lookAtCorridorWid, initialLookDelta);
+            TheHalfEye halfEye3 = new TheHalfEye(myGame, halfEyePos4, halfEyeSize, 0, rotSpeed, coneSize, coneWidth);
             halfEye3.Angle = -3.0f * (float)Math.PI / 4;
             halfEye3.SetRotation(-(float)Math.PI / 2, 0, halfEye3.Angle);
             halfEye3.DamagePerTickToShadows = 0.05f;
             halfEye3.changeColor(Color.White, 75);
 
-            TheHalfEye halfEye4 = new TheHalfEye(myGame, halfEyePos3, halfEyeSize, 0, rotSpeed, lookAtCorridorWid, initialLookDelta);
+            TheHalfEye halfEye4 = new TheHalfEye(myGame, halfEyePos3, halfEyeSize, 0, rotSpeed, coneSize, coneWidth);
             halfEye4.Angle = (float)Math.PI / 4;
             halfEye4.SetRotation(-(float)Math.PI / 2, 0, halfEye4.Angle);
             halfEye4.DamagePerTickToShadows = 0.05f;

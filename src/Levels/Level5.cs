@@ -55,23 +55,23 @@ namespace Peldaro.Levels
 			allRynths.Add(new IndigoRynth(myGame, VIndigoRynth, Vector2.One));
 
 			float DamagePerSecond = 0.01f;
-            float speedOfWanderer = 0.006f;
+            float angularSpeed = 0.006f;
             // Zero is passed as the angular speed to changeColor.
             byte AngularSpeed = 0;
 
 			// Fake eyes
-			TheHalfEye eye1 = new TheHalfEye(myGame, Center, Vector2.One, 0f, speedOfWanderer, 15, 5f);
+			TheHalfEye eye1 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
             // The eyes sit at 60°, 180° and 300°, which is 120° apart.
             eye1.Angle = (float)((1 * Math.PI) / 3f);
             eye1.SetRotation((float)-Math.PI / 2f, 0f, eye1.Angle);
             eye1.DamagePerTickToShadows = DamagePerSecond;
             eye1.changeColor(Color.White, AngularSpeed);
-			TheHalfEye eye2 = new TheHalfEye(myGame, Center, Vector2.One, 0f, speedOfWanderer, 15, 5f);
+			TheHalfEye eye2 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
 			eye2.Angle = (float)((2 * Math.PI) / 2f);
 			eye2.SetRotation((float)-Math.PI / 2f, 0f, eye2.Angle);
 			eye2.DamagePerTickToShadows = DamagePerSecond;
             eye2.changeColor(Color.White, AngularSpeed);
-			TheHalfEye eye3 = new TheHalfEye(myGame, Center, Vector2.One, 0f, speedOfWanderer, 15, 5f);
+			TheHalfEye eye3 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
 			eye3.Angle = (float)((5 * Math.PI) / 3f);
 			eye3.SetRotation((float)-Math.PI / 2f, 0f, eye3.Angle);
 			eye3.DamagePerTickToShadows = DamagePerSecond;

@@ -63,30 +63,29 @@ namespace Peldaro.Levels
             Vector3 posHalfEyeUpRight = GetPositionOnGrid(5, 5, 1f, 5f);
             Vector3 posHalfEyeDownRight = GetPositionOnGrid(5, 5, 5f, 5f);
             Vector2 sizeHalfEye = Vector2.One;
-            // trackDistance is below attackDistance, so an eye starts turning toward a target
-            // before it is in range to fire.
-            float trackDistance = 35.0f;
+            // Each cone reaches attackDistance and is coneWidth wide at its far end.
+            float coneWidth = 35.0f;
             float attackDistance = 42.0f;
-            float fireRate = 0.002f;
-            TheHalfEye eye1 = new TheHalfEye(myGame, posHalfEyeUpLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed:fireRate, in_coneSize:attackDistance, in_coneWidth:trackDistance);
+            float angularSpeed = 0.002f;
+            TheHalfEye eye1 = new TheHalfEye(myGame, posHalfEyeUpLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed:angularSpeed, in_coneSize:attackDistance, in_coneWidth:coneWidth);
             eye1.Angle = -2.35619449f; //-3 PI / 4            -2.35619449f = -3 pi/4          (random angle)
             eye1.SetRotation(-MathHelper.PiOver2, 0, eye1.Angle);
             eye1.DamagePerTickToShadows = 0.05f;
             eye1.changeColor(Color.White, 75);
 
-            TheHalfEye eye2 = new TheHalfEye(myGame, posHalfEyeDownLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
+            TheHalfEye eye2 = new TheHalfEye(myGame, posHalfEyeDownLeft, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: angularSpeed, in_coneSize: attackDistance, in_coneWidth: coneWidth);
             eye2.Angle = 0.785398224f; //pi/4                0.785398224f = pi/4             (random angle)
             eye2.SetRotation(-MathHelper.PiOver2, 0, eye2.Angle);
             eye2.DamagePerTickToShadows = 0.05f;
             eye2.changeColor(Color.White, 75);
 
-            TheHalfEye eye3 = new TheHalfEye(myGame, posHalfEyeDownRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
+            TheHalfEye eye3 = new TheHalfEye(myGame, posHalfEyeDownRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: angularSpeed, in_coneSize: attackDistance, in_coneWidth: coneWidth);
             eye3.Angle = -2.35619449f; //-3 PI / 4       (random angle)
             eye3.SetRotation(-MathHelper.PiOver2, 0, eye3.Angle);
             eye3.DamagePerTickToShadows = 0.05f;
             eye3.changeColor(Color.White, 75);
 
-            TheHalfEye eye4 = new TheHalfEye(myGame, posHalfEyeUpRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: fireRate, in_coneSize: attackDistance, in_coneWidth: trackDistance);
+            TheHalfEye eye4 = new TheHalfEye(myGame, posHalfEyeUpRight, sizeHalfEye, in_difficultyLevel: 0.0f, in_angularSpeed: angularSpeed, in_coneSize: attackDistance, in_coneWidth: coneWidth);
             eye4.Angle = 0.785398224f; //pi/4       (random angle)
             eye4.SetRotation(-MathHelper.PiOver2, 0, eye4.Angle);
             eye4.DamagePerTickToShadows = 0.05f;

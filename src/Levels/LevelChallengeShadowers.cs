@@ -147,7 +147,7 @@ namespace Peldaro.Levels
 
             myStateCircleGrow = StateCircleGrow.Growing;
             float damageHP = 0.04f;
-            float healRate = 0.012f / 2.0f; 
+            float angularSpeed = 0.012f / 2.0f; 
             int nbeyes = 7;
             // Seven eyes spaced 2π/7 apart, the first at π/2 so one eye sits straight above the
             // centre.
@@ -159,7 +159,7 @@ namespace Peldaro.Levels
             for (int i = 0; i < nbeyes; i++)
             {
                 Vector3 position = new Vector3(Radius * (float)Math.Cos(angle), Radius * (float)Math.Sin(angle), 0.0f);
-                TheHalfEye tmp = new TheHalfEye(myGame, center + position, new Vector2(1.0f, 1.0f), 0.0f, healRate, 15.0f, 5.0f);
+                TheHalfEye tmp = new TheHalfEye(myGame, center + position, new Vector2(1.0f, 1.0f), 0.0f, angularSpeed, 15.0f, 5.0f);
                 tmp.Angle = angle;
                 tmp.SetRotation(-(float)Math.PI / 2.0f, 0.0f, angle);
                 tmp.DamagePerTickToShadows = damageHP / 1.0f;

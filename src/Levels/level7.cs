@@ -79,13 +79,13 @@ namespace Peldaro.Levels
             // View length is three grid steps of four units plus half a unit, so 12.5.
             float viewLenght = 4.0f * 3.0f + 0.5f;
 
-            float animRandomDelay = 5.0f;
+            float coneWidth = 5.0f;
 
             byte alphaValue = 40;
 
 
 
-            TheHalfEye new0 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new0 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             // The three eyes on a cell share the base angle two thirds of pi scaled by one half,
             // three halves and five halves. That gives pi/3, pi and 5pi/3, so they start 120
             // degrees apart.
@@ -97,13 +97,13 @@ namespace Peldaro.Levels
             // All twelve eyes use the same white tint at alpha 40 out of 255.
             new0.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new1 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new1 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new1.Angle = 0.6666667f * (float)Math.PI * 3.0f / 2.0f;
             new1.SetRotation(-MathHelper.PiOver2, 0.0f, new1.Angle);
             new1.DamagePerTickToShadows = 0.05f;
             new1.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new2 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new2 = new TheHalfEye(myGame, OrangeCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new2.Angle = 0.6666667f * (float)Math.PI * 5.0f / 2.0f;
             new2.SetRotation(-MathHelper.PiOver2, 0.0f, new2.Angle);
             new2.DamagePerTickToShadows = 0.05f;
@@ -111,19 +111,19 @@ namespace Peldaro.Levels
 
 
             // The next three eyes repeat the same three-angle fan on the second orange cell.
-            TheHalfEye new3 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new3 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new3.Angle = 0.6666667f * (float)Math.PI * 1.0f / 2.0f;
             new3.SetRotation(-MathHelper.PiOver2, 0.0f, new3.Angle);
             new3.DamagePerTickToShadows = 0.05f;
             new3.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new4 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new4 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new4.Angle = 0.6666667f * (float)Math.PI * 3.0f / 2.0f;
             new4.SetRotation(-MathHelper.PiOver2, 0.0f, new4.Angle);
             new4.DamagePerTickToShadows = 0.05f;
             new4.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new5 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new5 = new TheHalfEye(myGame, OrangeCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new5.Angle = 0.6666667f * (float)Math.PI * 5.0f / 2.0f;
             new5.SetRotation(-MathHelper.PiOver2, 0.0f, new5.Angle);
             new5.DamagePerTickToShadows = 0.05f;
@@ -131,19 +131,19 @@ namespace Peldaro.Levels
 
 
             // The same three-angle fan is placed on each of the two previous cells.
-            TheHalfEye new6 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new6 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new6.Angle = 0.6666667f * (float)Math.PI * 1.0f / 2.0f;
             new6.SetRotation(-MathHelper.PiOver2, 0.0f, new6.Angle);
             new6.DamagePerTickToShadows = 0.05f;
             new6.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new7 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new7 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new7.Angle = 0.6666667f * (float)Math.PI * 3.0f / 2.0f;
             new7.SetRotation(-MathHelper.PiOver2, 0.0f, new7.Angle);
             new7.DamagePerTickToShadows = 0.05f;
             new7.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new8 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new8 = new TheHalfEye(myGame, PreviousCell1, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new8.Angle = 0.6666667f * (float)Math.PI * 5.0f / 2.0f;
             new8.SetRotation(-MathHelper.PiOver2, 0.0f, new8.Angle);
             new8.DamagePerTickToShadows = 0.05f;
@@ -151,19 +151,19 @@ namespace Peldaro.Levels
 
 
 
-            TheHalfEye new9 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new9 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new9.Angle = 0.6666667f * (float)Math.PI * 1.0f / 2.0f;
             new9.SetRotation(-MathHelper.PiOver2, 0.0f, new9.Angle);
             new9.DamagePerTickToShadows = 0.05f;
             new9.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new10 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new10 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new10.Angle = 0.6666667f * (float)Math.PI * 3.0f / 2.0f;
             new10.SetRotation(-MathHelper.PiOver2, 0.0f, new10.Angle);
             new10.DamagePerTickToShadows = 0.05f;
             new10.changeColor(Color.White, alphaValue);
 
-            TheHalfEye new11 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, animRandomDelay);
+            TheHalfEye new11 = new TheHalfEye(myGame, PreviousCell2, Vector2.One, 0.0f, spinSpeed, viewLenght, coneWidth);
             new11.Angle = 0.6666667f * (float)Math.PI * 5.0f / 2.0f;
             new11.SetRotation(-MathHelper.PiOver2, 0.0f, new11.Angle);
             new11.DamagePerTickToShadows = 0.05f;
