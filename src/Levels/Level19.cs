@@ -68,16 +68,16 @@ namespace Peldaro.Levels
 
                    }
 
-                   // All four half-eyes share these values. An occlusion radius of 15 and a
-                   // circling start of 17.5 leave a 2.5 unit band between the two circles.
-                   float occlusionCircleRadius = 15;
-                   float startCirclingRadius = 17.5f;
+                   // All four half-eyes share these values: each cone reaches 17.5 units and is
+                   // 15 units wide at its far end.
+                   float coneWidth = 15;
+                   float coneSize = 17.5f;
                    float speedAccross = 0.009f;
                    byte nbFrames = 15;
 
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 3f, 8f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        // The half-eyes start turned by Pi, and SetRotation is given that same
                        // angle as its third component, so Angle must be set before SetRotation is
                        // called.
@@ -91,7 +91,7 @@ namespace Peldaro.Levels
                    
                       {
                        Vector3 pos = GetPositionOnGrid(6, 9, 5f, 6f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
@@ -102,7 +102,7 @@ namespace Peldaro.Levels
                    
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 2f, 4f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
@@ -113,7 +113,7 @@ namespace Peldaro.Levels
                    
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 4f, 2f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;

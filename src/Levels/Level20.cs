@@ -84,18 +84,17 @@ namespace Peldaro.Levels
 
             // two central eyes
 
-            float radiusMax = 25f;
-            // These values are passed in this order to the eye constructor, so radiusMin here is
-            // 45 and radiusMax is 25.
-            float radiusMin = 45f;
+            float coneWidth = 25f;
+            // Each eye's cone reaches coneSize and is coneWidth wide at its far end.
+            float coneSize = 45f;
             float angularSpeed = 0.012f;
-            TheHalfEye firstEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, radiusMin, radiusMax);
+            TheHalfEye firstEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, coneSize, coneWidth);
             firstEye.Angle = 0;
             firstEye.SetRotation((float)(Math.PI / -2), 0, firstEye.Angle);
             firstEye.DamagePerTickToShadows = 0.16f;
             firstEye.changeColor(Color.White, 45);
 
-            TheHalfEye secondEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, radiusMin, radiusMax);
+            TheHalfEye secondEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, coneSize, coneWidth);
             // The second eye starts half a turn from the first so the two circle on opposite sides
             // of Center.
             secondEye.Angle = MathHelper.Pi;

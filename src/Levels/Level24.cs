@@ -63,9 +63,9 @@ namespace Peldaro.Levels
             // one here changes every eye.
             Vector2 HESize = Vector2.One;
             float HERotSpeed = 0.008f;
-            float HESafeRange = 25;
-            float HESafeAngle = 18.5f;
-            TheHalfEye switch1 = new TheHalfEye(myGame, HEPos, HESize, 0, HERotSpeed, HESafeAngle, HESafeRange);
+            float HESafeAngle = 25;
+            float HESafeRange = 18.5f;
+            TheHalfEye switch1 = new TheHalfEye(myGame, HEPos, HESize, 0, HERotSpeed, HESafeRange, HESafeAngle);
             // Eyes in column 4 start at -PI/2 and those in column 2 start at PI, a quarter turn
             // apart.
             angle = -(float)Math.PI / 2;
@@ -75,7 +75,7 @@ namespace Peldaro.Levels
             switch1.changeColor(Color.White, 55);
 
             pos = GetPositionOnGrid(5, 5, 2f, 2f);
-            TheHalfEye switch2 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeAngle, HESafeRange);
+            TheHalfEye switch2 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeRange, HESafeAngle);
             angle = (float)Math.PI;
             switch2.Angle = angle;
             switch2.SetRotation(-(float)Math.PI / 2, 0, switch2.Angle);
@@ -83,7 +83,7 @@ namespace Peldaro.Levels
             switch2.changeColor(Color.White, 55);
 
             pos = GetPositionOnGrid(5, 5, 4f, 4f);
-            TheHalfEye switch3 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeAngle, HESafeRange);
+            TheHalfEye switch3 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeRange, HESafeAngle);
             angle = -(float)Math.PI / 2;
             switch3.Angle = angle;
             switch3.SetRotation(-(float)Math.PI / 2, 0, switch3.Angle);
@@ -91,7 +91,7 @@ namespace Peldaro.Levels
             switch3.changeColor(Color.White, 55);
 
             pos = GetPositionOnGrid(5, 5, 2f, 4f);
-            TheHalfEye switch4 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeAngle, HESafeRange);
+            TheHalfEye switch4 = new TheHalfEye(myGame, pos, HESize, 0, HERotSpeed, HESafeRange, HESafeAngle);
             angle = (float)Math.PI;
             switch4.Angle = angle;
             switch4.SetRotation(-(float)Math.PI / 2, 0, switch4.Angle);
