@@ -73,7 +73,7 @@ namespace Peldaro.Levels
                    float coneWidth = 15;
                    float coneSize = 17.5f;
                    float speedAccross = 0.009f;
-                   byte nbFrames = 15;
+                   byte alphaPointy = 15;
 
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 3f, 8f);
@@ -84,7 +84,7 @@ namespace Peldaro.Levels
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
@@ -95,7 +95,7 @@ namespace Peldaro.Levels
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
@@ -106,7 +106,7 @@ namespace Peldaro.Levels
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
@@ -117,7 +117,7 @@ namespace Peldaro.Levels
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }

@@ -115,7 +115,7 @@ namespace Peldaro.Levels
             //you can change those parameters for better balancing
 
             //color of halfeye
-            byte typeColorHalfEye = 0;
+            byte alphaPointy = 0;
 
             //the number of halfeyes
             int nbHalfEyes = 8;
@@ -158,7 +158,7 @@ namespace Peldaro.Levels
                 currentHalfEye.DamagePerTickToShadows = speedOnEnd;//the higher the more shadow damage
 
                 //and change the coloration
-                currentHalfEye.changeColor(Color.White, typeColorHalfEye);
+                currentHalfEye.changeColor(Color.White, alphaPointy);
 
                 //finally stock in the list
                 allHalfEye.Add(currentHalfEye);

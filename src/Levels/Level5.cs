@@ -56,8 +56,8 @@ namespace Peldaro.Levels
 
 			float DamagePerSecond = 0.01f;
             float angularSpeed = 0.006f;
-            // Zero is passed as the angular speed to changeColor.
-            byte AngularSpeed = 0;
+            // Zero is passed to changeColor as the alpha of the cone's pointy colour.
+            byte alphaPointy = 0;
 
 			// Fake eyes
 			TheHalfEye eye1 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
@@ -65,17 +65,17 @@ namespace Peldaro.Levels
             eye1.Angle = (float)((1 * Math.PI) / 3f);
             eye1.SetRotation((float)-Math.PI / 2f, 0f, eye1.Angle);
             eye1.DamagePerTickToShadows = DamagePerSecond;
-            eye1.changeColor(Color.White, AngularSpeed);
+            eye1.changeColor(Color.White, alphaPointy);
 			TheHalfEye eye2 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
 			eye2.Angle = (float)((2 * Math.PI) / 2f);
 			eye2.SetRotation((float)-Math.PI / 2f, 0f, eye2.Angle);
 			eye2.DamagePerTickToShadows = DamagePerSecond;
-            eye2.changeColor(Color.White, AngularSpeed);
+            eye2.changeColor(Color.White, alphaPointy);
 			TheHalfEye eye3 = new TheHalfEye(myGame, Center, Vector2.One, 0f, angularSpeed, 15, 5f);
 			eye3.Angle = (float)((5 * Math.PI) / 3f);
 			eye3.SetRotation((float)-Math.PI / 2f, 0f, eye3.Angle);
 			eye3.DamagePerTickToShadows = DamagePerSecond;
-            eye3.changeColor(Color.White, AngularSpeed);
+            eye3.changeColor(Color.White, alphaPointy);
 
 			allHalfEye.Add(eye1);
 			allHalfEye.Add(eye2);
