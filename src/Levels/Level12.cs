@@ -57,14 +57,14 @@ namespace Peldaro.Levels
             // These shared values apply to all three enemies below. Only their grid positions and
             // spawn timers differ.
             float speedInit = 0.0023f;
-            float rotationYInit = 15 ;
-            float distanceAngleDegree = 20;
+            float viewAngle = 15 ;
+            float viewDistance = 20;
 
             int nbMiniToSpawn = 3;
             float angularSpeed = 0.003f;
             byte alphaPointy = 45;
 
-            PeepeTheVicious peepe1 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 3, 1), speedInit, rotationYInit, distanceAngleDegree, 0);
+            PeepeTheVicious peepe1 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 3, 1), speedInit, viewAngle, viewDistance, 0);
             peepe1.bSpawnMiniPeepe = true;
             peepe1.nbMiniToSpawn = nbMiniToSpawn;
             peepe1.AngularSpeed = angularSpeed;
@@ -73,14 +73,14 @@ namespace Peldaro.Levels
             // not release minions on the same frame.
             peepe1.timeBetweenSpawns = TimeSpan.FromSeconds(8 + (float)(randomNumber.NextDouble() * 4));
 
-            PeepeTheVicious peepe2 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 1, 1), speedInit, rotationYInit, distanceAngleDegree, 0);
+            PeepeTheVicious peepe2 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 1, 1), speedInit, viewAngle, viewDistance, 0);
             peepe2.bSpawnMiniPeepe = true;
             peepe2.nbMiniToSpawn = nbMiniToSpawn;
             peepe2.AngularSpeed = angularSpeed;
             peepe2.changeColor(Color.White, alphaPointy);
             peepe2.timeBetweenSpawns = TimeSpan.FromSeconds(8 + (float)(randomNumber.NextDouble() * 4));
             
-            PeepeTheVicious peepe3 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 2, 3), speedInit, rotationYInit, distanceAngleDegree, 0);
+            PeepeTheVicious peepe3 = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 2, 3), speedInit, viewAngle, viewDistance, 0);
             peepe3.bSpawnMiniPeepe = true;
             peepe3.nbMiniToSpawn = nbMiniToSpawn;
             peepe3.AngularSpeed = angularSpeed;

@@ -76,9 +76,9 @@ namespace Peldaro.Levels
             Vector3 location5 = Center + (new Vector3((float)Math.Cos(angle) * MAX_RADIUS, (float)Math.Sin(angle) * MAX_RADIUS, 0));
             allRynths.Add(new IndigoRynth(myGame, location5, Vector2.One));
             #region Peepe The Vicious creation
-            const float SIZE_PEEPE = 0.0023f;
-            const float SPEED_PEEPE = 2f;
-            const float ANGULAR_SPEED_PEEPE = 5f;
+            const float SPEED_PEEPE = 0.0023f;
+            const float VIEW_ANGLE_PEEPE = 2f;
+            const float VIEW_DISTANCE_PEEPE = 5f;
             const int NB_TO_SPAWN = 1;
             const float PEEPE_ANGULAR_SPEED = .010f;
             const int NB_PEEPE = 12;
@@ -93,7 +93,7 @@ namespace Peldaro.Levels
             for (int i = 0; i < (NB_PEEPE-1); i++)
             {
                 spawnLocation = Center + (new Vector3((float)Math.Cos(angle) * MAX_SPAWNING_RADIUS, (float)Math.Sin(angle) * MAX_SPAWNING_RADIUS, 0));
-                peepe = new PeepeTheVicious(myGame, spawnLocation, SIZE_PEEPE, SPEED_PEEPE, ANGULAR_SPEED_PEEPE, 0);
+                peepe = new PeepeTheVicious(myGame, spawnLocation, SPEED_PEEPE, VIEW_ANGLE_PEEPE, VIEW_DISTANCE_PEEPE, 0);
 
                 peepe.bSpawnMiniPeepe = true;
                 peepe.nbMiniToSpawn = NB_TO_SPAWN;

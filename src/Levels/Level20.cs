@@ -136,8 +136,8 @@ namespace Peldaro.Levels
 
             // add the peepes
             float peepeOrbitSpeed = 0.0023f;
-            float peepeInnerDist = 2f;
-            float peepeOuterDist = 5f;
+            float peepeViewAngle = 2f;
+            float peepeViewDistance = 5f;
             int miniPeepeToSpawn = 3;
             float peepeAngularSpeed = 0.01f;
 
@@ -154,7 +154,7 @@ namespace Peldaro.Levels
                 Vector3 peepePos = Center + new Vector3((float)Math.Cos(angle) * peepeDist, (float)Math.Sin(angle) * peepeDist, 0);
 
                 PeepeTheVicious newPeepe = new PeepeTheVicious(myGame, peepePos, peepeOrbitSpeed,
-                                                               peepeInnerDist, peepeOuterDist, 0);
+                                                               peepeViewAngle, peepeViewDistance, 0);
                 newPeepe.bSpawnMiniPeepe = true;
                 newPeepe.nbMiniToSpawn = miniPeepeToSpawn;
                 newPeepe.AngularSpeed = peepeAngularSpeed;
