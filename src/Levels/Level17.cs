@@ -66,21 +66,21 @@ namespace Peldaro.Levels
 
             randomGen = new System.Random();
             #region Clouds
-            // Clouds get three quarters of a 3 by 3 grid size, with a random timing between 0.3
-            // and 0.6 each, so they do not pulse together.
+            // Clouds get three quarters of a 3 by 3 grid size, with a random squish factor between
+            // 0.3 and 0.6 each, so they do not pulse alike.
             Vector2 cloudsSize = GetSizeFromGrid(3, 3) * .75f;
 
-            float timing = (float)(.3 + randomGen.NextDouble() * .3);
-            GlowingCloud ulCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 4, 2), cloudsSize, timing);
+            float squishFactor = (float)(.3 + randomGen.NextDouble() * .3);
+            GlowingCloud ulCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 4, 2), cloudsSize, squishFactor);
 
-            timing = (float)(.3 + randomGen.NextDouble() * .3);
-            GlowingCloud dlCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 2, 2), cloudsSize, timing);
+            squishFactor = (float)(.3 + randomGen.NextDouble() * .3);
+            GlowingCloud dlCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 2, 2), cloudsSize, squishFactor);
 
-            timing = (float)(.3 + randomGen.NextDouble() * .3);
-            GlowingCloud urCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 4, 4), cloudsSize, timing);
+            squishFactor = (float)(.3 + randomGen.NextDouble() * .3);
+            GlowingCloud urCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 4, 4), cloudsSize, squishFactor);
 
-            timing = (float)(.3 + randomGen.NextDouble() * .3);
-            GlowingCloud drCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 2, 4), cloudsSize, timing);
+            squishFactor = (float)(.3 + randomGen.NextDouble() * .3);
+            GlowingCloud drCloud = new GlowingCloud(myGame, GetPositionOnGrid(5, 5, 2, 4), cloudsSize, squishFactor);
 
             allClouds.Add(drCloud);
             allClouds.Add(urCloud);
