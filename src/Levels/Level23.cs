@@ -109,7 +109,7 @@ namespace Peldaro.Levels
             myStateCircleGrow = StateCircleGrow.Growing;
 
             //this is the shadow damage per tick of each half eye
-            float speedOnEnd = 0.01f;
+            float shadowDamagePerTick = 0.01f;
             //this is the initial speed of the growth/shrink
             float initialSpeed = 0.006f;
             //you can change those parameters for better balancing
@@ -155,7 +155,7 @@ namespace Peldaro.Levels
                 currentHalfEye.SetRotation(-MathHelper.PiOver2, 0, currentAngleHalfEyesCircle);
 
                 //change their shadow damage/ tick = equal/tick as SD
-                currentHalfEye.DamagePerTickToShadows = speedOnEnd;//the higher the more shadow damage
+                currentHalfEye.DamagePerTickToShadows = shadowDamagePerTick;//the higher the more shadow damage
 
                 //and change the coloration
                 currentHalfEye.changeColor(Color.White, alphaPointy);
