@@ -69,15 +69,15 @@ namespace Peldaro.Levels
             /*
              * CREATION DES YEUX
              */
-            float speedShoot =0.015f;
+            float angularSpeed =0.015f;
             float range = 55;
-            float precision = 35;
+            float coneWidth = 35;
             float damagePerSec = 0.16f;
             byte alphaChange = 45;
             // The eye sits on Center, inside the Rynth ring, with a range of 55 that covers all of
             // them.
             Vector3 eyePos1 = Center;
-            TheHalfEye halfEye1 = new TheHalfEye(myGame, eyePos1, new Vector2(1, 1), 0, speedShoot, range, precision);
+            TheHalfEye halfEye1 = new TheHalfEye(myGame, eyePos1, new Vector2(1, 1), 0, angularSpeed, range, coneWidth);
             // A fixed π/3 view, so only part of the ring is watched at once.
             float angleOfView = MathHelper.Pi / 3f;
             halfEye1.Angle = angleOfView;

@@ -97,14 +97,14 @@ namespace Peldaro.Levels
              * CREATION DES YEUX
              */
             // Deux yeux sur la diagonale dans le coin.
-            float speedShoot = 0.0045f;
+            float angularSpeed = 0.0045f;
             float range = 25;
-            float precision = 35;
+            float coneWidth = 35;
             float damagePerSec = 0.20f;
             // The two eyes share these settings; only their position and viewing angle differ.
             byte alphaChange = 20;
             Vector3 eyePos1 = GetPositionOnGrid(3, 3, 1, 1);
-            TheHalfEye halfEye1 = new TheHalfEye(myGame, eyePos1, new Vector2(1, 1), 0, speedShoot, range, precision);
+            TheHalfEye halfEye1 = new TheHalfEye(myGame, eyePos1, new Vector2(1, 1), 0, angularSpeed, range, coneWidth);
             // Angles -π/4 and 3π/4 are opposite, so the two eyes in opposite corners look toward
             // each other across the diagonal.
             float angleOfView = -MathHelper.Pi/4f;
@@ -115,7 +115,7 @@ namespace Peldaro.Levels
             allHalfEye.Add(halfEye1);
 
             Vector3 eyePos2 = GetPositionOnGrid(3, 3, 3, 3);
-            TheHalfEye halfEye2 = new TheHalfEye(myGame, eyePos2, new Vector2(1, 1), 0, speedShoot, range, precision);
+            TheHalfEye halfEye2 = new TheHalfEye(myGame, eyePos2, new Vector2(1, 1), 0, angularSpeed, range, coneWidth);
             float angleOfView2 = MathHelper.Pi * 3f / 4f;
             halfEye2.Angle = angleOfView2;
             halfEye2.SetRotation(-MathHelper.Pi / 2f, 0, angleOfView2);
