@@ -86,14 +86,14 @@ namespace Peldaro.Levels
             CreateCloudPatrol(GetPositionOnGrid(5, 5, 3f, 3f),GetPositionOnGrid(6, 6, 7f, 7f), GetPositionOnGrid(6, 6, 0f, 0f), speed, cloudSize, squishFactor);
 
             float peepeSpeed = 0.0043f;
-            float distForEchalotte = 12f;
-            float distWanderAroundIndigo = 17.5f;
+            float viewAngle = 12f;
+            float viewDistance = 17.5f;
             int nbOfPerp = 3;
             float angularSpeed = 0.009f;
             byte alpha = 45;
-            // The last argument is 0. The speed and the two distances are in the units the enemy
-            // uses.
-            PeepeTheVicious newPeep = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 2f, 2f), peepeSpeed, distForEchalotte, distWanderAroundIndigo, 0.0f);
+            // The last argument is 0. The speed, view angle and view distance are in the units the
+            // enemy uses.
+            PeepeTheVicious newPeep = new PeepeTheVicious(myGame, GetPositionOnGrid(3, 3, 2f, 2f), peepeSpeed, viewAngle, viewDistance, 0.0f);
             newPeep.bSpawnMiniPeepe = true;
             newPeep.nbMiniToSpawn = nbOfPerp;
             newPeep.AngularSpeed = angularSpeed;
