@@ -37,57 +37,57 @@ namespace Peldaro.Levels
 
             // Border clouds are 95% of a cell, leaving small gaps between neighbours.
             sizeLevel = 0.95f*GetSizeFromGrid(5, 5);
-            float offsetCloudAlpha = 0.5f;
+            float squishFactor = 0.5f;
 
             // Row 1 and row 5 fill all five columns; the columns 1 and 5 below then only add rows
             // 2 to 4, so no corner cell gets two clouds.
             positionEdge = GetPositionOnGrid(5, 5, 1, 1);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 2, 1);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 3, 1);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 4, 1);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 5, 1);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 1, 5);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 2, 5);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 3, 5);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 4, 5);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 5, 5);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 1, 2);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 1, 3);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 1, 4);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge , sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 5, 2);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 5, 3);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, squishFactor));
 
             positionEdge = GetPositionOnGrid(5, 5, 5, 4);
-            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, offsetCloudAlpha));
+            allClouds.Add(new GlowingCloud(myGame, positionEdge, sizeLevel, squishFactor));
 
             // RYNTH
             Vector3 positionRynth = (GetPositionOnGrid(5, 5, 1, 3) + GetPositionOnGrid(5, 5, 1, 4)) / 2.0f;

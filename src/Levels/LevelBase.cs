@@ -248,32 +248,32 @@ namespace Peldaro.Levels
                 Vector3 newPos = GetPositionOnGrid(7, 3, 0.15f, 3);
                 // Clouds are 1.2 times one tile, so neighbouring clouds overlap by 20%.
                 Vector2 newSize = 1.2f * GetSizeFromGrid(7, 3);
-                float actionRatio = 0.85f;
-                GlowingCloud myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                float squishFactor = 0.85f;
+                GlowingCloud myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 // Clouds on this level deal a tenth of their default damage per second.
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 3, 0.15f, 2);
-                GlowingCloud myCloud2 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                GlowingCloud myCloud2 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud2.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud2);
                 newPos = GetPositionOnGrid(7, 3, 0.15f, 1);
-                GlowingCloud myCloud3 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                GlowingCloud myCloud3 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud3.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud3);
 
                 // Clouds at X 0.15 and 7.85 of a 7-column grid sit mostly past the left and right
                 // edges. Three per side, in rows 1 to 3.
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 3);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 2);
-                myCloud2 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud2 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud2.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud2);
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 1);
-                myCloud3 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud3 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud3.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud3);
 
@@ -281,59 +281,59 @@ namespace Peldaro.Levels
                 // Five clouds along the bottom (Y 7.85) and five along the top (Y 0.15) of a 5x7
                 // grid.
                 newPos = GetPositionOnGrid(5, 7, 1, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1); 
                 newPos = GetPositionOnGrid(5, 7, 2, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 3, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 4, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 5, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
 
                 newPos = GetPositionOnGrid(5, 7, 1, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 2, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 3, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 4, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 5, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 
                 // Index 0 and 8 on a 7x7 grid put these clouds one full tile outside the corners.
                 newPos = GetPositionOnGrid(7, 7, 0, 0);
                 newSize = 1.2f * GetSizeFromGrid(7, 7);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 7, 0, 8);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 7, 8, 0);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
             }
