@@ -12,8 +12,8 @@ namespace Peldaro.Levels
     /// </summary>
     public class Level19 : LevelBase
     {
-               public List<global::Peldaro.Gameplay.Rynth.BasicRynth> allRynths = new List<global::Peldaro.Gameplay.Rynth.BasicRynth>();
-               public List<global::Peldaro.Ennemies.TheHalfEye> allHalfEye = new List<global::Peldaro.Ennemies.TheHalfEye>();
+               public List<Gameplay.Rynth.BasicRynth> allRynths = new List<Gameplay.Rynth.BasicRynth>();
+               public List<Ennemies.TheHalfEye> allHalfEye = new List<Ennemies.TheHalfEye>();
                
         public Level19(Peldaro in_game) : base(in_game)
         {
@@ -68,56 +68,56 @@ namespace Peldaro.Levels
 
                    }
 
-                   // All four half-eyes share these values. An occlusion radius of 15 and a
-                   // circling start of 17.5 leave a 2.5 unit band between the two circles.
-                   float occlusionCircleRadius = 15;
-                   float startCirclingRadius = 17.5f;
+                   // All four half-eyes share these values: each cone reaches 17.5 units and is
+                   // 15 units wide at its far end.
+                   float coneWidth = 15;
+                   float coneSize = 17.5f;
                    float speedAccross = 0.009f;
-                   byte nbFrames = 15;
+                   byte alphaPointy = 15;
 
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 3f, 8f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        // The half-eyes start turned by Pi, and SetRotation is given that same
                        // angle as its third component, so Angle must be set before SetRotation is
                        // called.
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
                    
                       {
                        Vector3 pos = GetPositionOnGrid(6, 9, 5f, 6f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
                    
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 2f, 4f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
                    
                    {
                        Vector3 pos = GetPositionOnGrid(6, 9, 4f, 2f);
-                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, startCirclingRadius, occlusionCircleRadius);
+                       Ennemies.TheHalfEye hE = new Ennemies.TheHalfEye(myGame, pos, new Vector2(1, 1), 0, speedAccross, coneSize, coneWidth);
                        hE.Angle = MathHelper.Pi;
                        hE.SetRotation(-MathHelper.PiOver2, 0, hE.Angle);
                        hE.DamagePerTickToShadows = 0.16f;
-                       hE.changeColor(Color.White, nbFrames);
+                       hE.changeColor(Color.White, alphaPointy);
 
                        allHalfEye.Add(hE);
                    }
@@ -251,7 +251,7 @@ namespace Peldaro.Levels
                    }
         }
 
-        public override void Update(Microsoft.Xna.Framework.GameTime elapsedTime)
+        public override void Update(GameTime elapsedTime)
         {
                    // Entities stay frozen unless the level is running. The base update still runs
                    // in every state.

@@ -84,18 +84,17 @@ namespace Peldaro.Levels
 
             // two central eyes
 
-            float radiusMax = 25f;
-            // These values are passed in this order to the eye constructor, so radiusMin here is
-            // 45 and radiusMax is 25.
-            float radiusMin = 45f;
+            float coneWidth = 25f;
+            // Each eye's cone reaches coneSize and is coneWidth wide at its far end.
+            float coneSize = 45f;
             float angularSpeed = 0.012f;
-            TheHalfEye firstEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, radiusMin, radiusMax);
+            TheHalfEye firstEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, coneSize, coneWidth);
             firstEye.Angle = 0;
             firstEye.SetRotation((float)(Math.PI / -2), 0, firstEye.Angle);
             firstEye.DamagePerTickToShadows = 0.16f;
             firstEye.changeColor(Color.White, 45);
 
-            TheHalfEye secondEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, radiusMin, radiusMax);
+            TheHalfEye secondEye = new TheHalfEye(myGame, Center, new Vector2(1, 1), 0, angularSpeed, coneSize, coneWidth);
             // The second eye starts half a turn from the first so the two circle on opposite sides
             // of Center.
             secondEye.Angle = MathHelper.Pi;
@@ -137,8 +136,8 @@ namespace Peldaro.Levels
 
             // add the peepes
             float peepeOrbitSpeed = 0.0023f;
-            float peepeInnerDist = 2f;
-            float peepeOuterDist = 5f;
+            float peepeViewAngle = 2f;
+            float peepeViewDistance = 5f;
             int miniPeepeToSpawn = 3;
             float peepeAngularSpeed = 0.01f;
 
@@ -155,7 +154,7 @@ namespace Peldaro.Levels
                 Vector3 peepePos = Center + new Vector3((float)Math.Cos(angle) * peepeDist, (float)Math.Sin(angle) * peepeDist, 0);
 
                 PeepeTheVicious newPeepe = new PeepeTheVicious(myGame, peepePos, peepeOrbitSpeed,
-                                                               peepeInnerDist, peepeOuterDist, 0);
+                                                               peepeViewAngle, peepeViewDistance, 0);
                 newPeepe.bSpawnMiniPeepe = true;
                 newPeepe.nbMiniToSpawn = miniPeepeToSpawn;
                 newPeepe.AngularSpeed = peepeAngularSpeed;
@@ -392,8 +391,7 @@ namespace Peldaro.Levels
         {
 
             // The ship starts 15 units down and 15 units left of Center, at the lower left.
-            Vector3 SpawnPointBL = Center + (Vector3.UnitY + Vector3.UnitX) * -15f;
-            return SpawnPointBL;
+            return Center + (Vector3.UnitY + Vector3.UnitX) * -15f;
 
         }
 

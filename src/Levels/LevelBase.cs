@@ -243,98 +243,98 @@ namespace Peldaro.Levels
 
             {
                 // Creating Clouds
-                int modulo = 10;
+                int damageDivider = 10;
                 
                 Vector3 newPos = GetPositionOnGrid(7, 3, 0.15f, 3);
                 // Clouds are 1.2 times one tile, so neighbouring clouds overlap by 20%.
                 Vector2 newSize = 1.2f * GetSizeFromGrid(7, 3);
-                float actionRatio = 0.85f;
-                GlowingCloud myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
+                float squishFactor = 0.85f;
+                GlowingCloud myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
                 // Clouds on this level deal a tenth of their default damage per second.
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 3, 0.15f, 2);
-                GlowingCloud myCloud2 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud2.DamagePerSecToShip /= modulo;
+                GlowingCloud myCloud2 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud2.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud2);
                 newPos = GetPositionOnGrid(7, 3, 0.15f, 1);
-                GlowingCloud myCloud3 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud3.DamagePerSecToShip /= modulo;
+                GlowingCloud myCloud3 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud3.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud3);
 
                 // Clouds at X 0.15 and 7.85 of a 7-column grid sit mostly past the left and right
                 // edges. Three per side, in rows 1 to 3.
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 3);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 2);
-                myCloud2 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud2.DamagePerSecToShip /= modulo;
+                myCloud2 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud2.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud2);
                 newPos = GetPositionOnGrid(7, 3, 7.85f, 1);
-                myCloud3 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud3.DamagePerSecToShip /= modulo;
+                myCloud3 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud3.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud3);
 
                 newSize = 1.2f * GetSizeFromGrid(5, 7);
                 // Five clouds along the bottom (Y 7.85) and five along the top (Y 0.15) of a 5x7
                 // grid.
                 newPos = GetPositionOnGrid(5, 7, 1, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1); 
                 newPos = GetPositionOnGrid(5, 7, 2, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 3, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 4, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 5, 7.85f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
 
                 newPos = GetPositionOnGrid(5, 7, 1, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 2, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 3, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 4, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(5, 7, 5, 0.15f);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 
                 // Index 0 and 8 on a 7x7 grid put these clouds one full tile outside the corners.
                 newPos = GetPositionOnGrid(7, 7, 0, 0);
                 newSize = 1.2f * GetSizeFromGrid(7, 7);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 7, 0, 8);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
                 newPos = GetPositionOnGrid(7, 7, 8, 0);
-                myCloud1 = new GlowingCloud(myGame, newPos, newSize, actionRatio);
-                myCloud1.DamagePerSecToShip /= modulo;
+                myCloud1 = new GlowingCloud(myGame, newPos, newSize, squishFactor);
+                myCloud1.DamagePerSecToShip /= damageDivider;
                 allClouds.Add(myCloud1);
             }
             
@@ -662,7 +662,7 @@ namespace Peldaro.Levels
                 // -Fade level Instructions
 
                 // Fade continue
-                texContinueColor = new Color(255, 255, 255, (byte)(((float)(1.0f - factor)) * 255));
+                texContinueColor = new Color(255, 255, 255, (byte)((1.0f - factor) * 255));
                 BackgroundBatch.Begin();
                 BackgroundBatch.Draw(textureContinue, texContinuePos, texContinueColor);
 
@@ -1316,15 +1316,15 @@ namespace Peldaro.Levels
             float distestRightX = Math.Abs(shipPos.X - BottomLeftCornerSafe.X - SizeSafe.X);
             float distestTopY = Math.Abs(shipPos.Y - BottomLeftCornerSafe.Y - SizeSafe.Y);
             float distestDownY = Math.Abs(shipPos.Y - BottomLeftCornerSafe.Y);
-            float distBottom = Math.Min(distToShip, distestLeftX);
-            float distLeft = Math.Min(distToShip, distestDownY);
+            float distLeft = Math.Min(distToShip, distestLeftX);
+            float distBottom = Math.Min(distToShip, distestDownY);
             float distRight = Math.Min(distToShip, distestRightX);
             float distTop = Math.Min(distToShip, distestTopY);
 
-            Vector2 BottomLeft = new Vector2(shipPos.X - distBottom, shipPos.Y - distLeft);
+            Vector2 BottomLeft = new Vector2(shipPos.X - distLeft, shipPos.Y - distBottom);
             // Lerp across the box, whose width is the left plus the right reach.
-            float xGreen = BottomLeft.X * (1 - xSpawnVal) + xSpawnVal * (BottomLeft.X + distRight + distBottom);
-            float yGreen = BottomLeft.Y * (1 - ySpawnVal) + ySpawnVal * (BottomLeft.Y + distLeft + distTop);
+            float xGreen = BottomLeft.X * (1 - xSpawnVal) + xSpawnVal * (BottomLeft.X + distRight + distLeft);
+            float yGreen = BottomLeft.Y * (1 - ySpawnVal) + ySpawnVal * (BottomLeft.Y + distBottom + distTop);
             return new Vector3(xGreen, yGreen, 0);
         }
 
@@ -1387,8 +1387,7 @@ namespace Peldaro.Levels
             {
                 // Needs LoadContent to have run first, because cultureInfoEnglish is only created
                 // there.
-                string scoreStr = scoreToDraw.ToString("C0", cultureInfoEnglish);
-                return scoreStr;
+                return scoreToDraw.ToString("C0", cultureInfoEnglish);
             }
             else if (scoreToDraw.Equals(float.NaN))
                 return "--";
@@ -1416,13 +1415,13 @@ namespace Peldaro.Levels
             float offsetFromCenter = 75;
             // The high-score names end 40 px right of centre (115 - 75), and the point column
             // starts 190 px right of centre.
-            Vector2 sheetPos = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - sizeSheet.X - offsetFromCenter + sizebetween), (float)(myGame.GraphicsDevice.Viewport.Height / 2.0f - 50));
+            Vector2 sheetPos = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - sizeSheet.X - offsetFromCenter + sizebetween, myGame.GraphicsDevice.Viewport.Height / 2.0f - 50);
             Color colorSheet = new Color(Color.Black, alphaColor.A);
             string latestScore = "";
             if (LoadSaveManager.allScores != null)
                 latestScore = "- " + GetDrawableScore(LoadSaveManager.allScores.latestScore) + " -";
             // The latest score is centred 50 px above the list.
-            Vector2 posScoreSheet = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(latestScore, FontDrawer.Get().fontBatchPescaBig).X / 2), sheetPos.Y - 50);
+            Vector2 posScoreSheet = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(latestScore, FontDrawer.Get().fontBatchPescaBig).X / 2, sheetPos.Y - 50);
             FontDrawer.Get().DrawFont(latestScore, posScoreSheet, colorSheet, FontDrawer.Get().fontBatchPescaBig);
             FontDrawer.Get().DrawPesca(sheetSingle, sheetPos, colorSheet);
             string sheetNbPoint;
@@ -1430,7 +1429,7 @@ namespace Peldaro.Levels
                 sheetNbPoint = LoadSaveManager.allScores.GetTitleList(challengeType);
             else
                 sheetNbPoint = "";
-            Vector2 sheetNbPointPos = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f + offsetFromCenter + sizebetween), sheetPos.Y);
+            Vector2 sheetNbPointPos = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f + offsetFromCenter + sizebetween, sheetPos.Y);
             FontDrawer.Get().DrawPesca(sheetNbPoint, sheetNbPointPos, colorSheet);
         }
 
@@ -1475,7 +1474,7 @@ namespace Peldaro.Levels
         {
             if (scoreToIncrease != 0)
             {
-                Vector2 bottomCenter = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2f), (float)myGame.GraphicsDevice.Viewport.Height - 160);
+                Vector2 bottomCenter = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2f, (float)myGame.GraphicsDevice.Viewport.Height - 160);
                 // The angle lies between -0.3π and -0.7π, a cone around straight up. Screen Y
                 // grows downwards, so a negative sine makes the text rise away from the score
                 // sheet.
@@ -1484,13 +1483,13 @@ namespace Peldaro.Levels
                 angleGoalVec.Normalize();
                 if (scoreToIncrease > 0)
                 {
-                    TextFeedbackFading text1 = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.White, "+" + scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
-                    myGame.Components.Add(text1);
+                    TextFeedbackFading textFB = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.White, "+" + scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
+                    myGame.Components.Add(textFB);
                 }
                 else
                 {
-                    TextFeedbackFading text1 = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.Black, scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
-                    myGame.Components.Add(text1);
+                    TextFeedbackFading textFB = new TextFeedbackFading(myGame, bottomCenter, angleGoalVec, TimeSpan.FromSeconds(0.75), 3.5f, Color.Black, scoreToIncrease.ToString("f0"), FontDrawer.Get().fontBatchPescaBig);
+                    myGame.Components.Add(textFB);
                 }
             }
         }
@@ -1526,12 +1525,12 @@ namespace Peldaro.Levels
             {
 
                 // Map -1..1 to 0..width. On a 1280-wide viewport, x = 0 gives 640.
-                float factor = (float)(pos.X + 1) / 2;
+                float factor = (pos.X + 1) / 2;
                 float xSceenPos = (factor) * myGame.GraphicsDevice.Viewport.Width;
 
-                factor = (float)(pos.Y + 1) / 2;
+                factor = (pos.Y + 1) / 2;
                 // Screen Y is flipped because normalised Y points up: y = 1 maps to pixel row 0.
-                float ySceenPos = (1.0f - (float)(factor)) * myGame.GraphicsDevice.Viewport.Height;
+                float ySceenPos = (1.0f - factor) * myGame.GraphicsDevice.Viewport.Height;
 
                 Vector2 textPos = new Vector2(xSceenPos, ySceenPos);
                 double angleGoal = randomNumber.NextDouble() * Math.PI * 2;
@@ -1568,7 +1567,7 @@ namespace Peldaro.Levels
             if (LoadSaveManager.allScores != null)
                 scoreStr = GetDrawableScore(LoadSaveManager.allScores.latestScore);
             // Horizontally centred and 300 px from the top.
-            Vector2 posScore = new Vector2((float)(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(scoreStr, FontDrawer.Get().fontBatchPescaHuge).X / 2), 300);
+            Vector2 posScore = new Vector2(myGame.GraphicsDevice.Viewport.Width / 2.0f - FontDrawer.Get().GetFontSize(scoreStr, FontDrawer.Get().fontBatchPescaHuge).X / 2, 300);
             // Outline score
             Color outlinecolor = Color.Black;
             outlinecolor.A = myColor.A;
