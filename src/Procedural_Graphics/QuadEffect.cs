@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Peldaro.Tools;
 
 namespace Peldaro.Procedural_Graphics
 {
@@ -26,7 +27,7 @@ namespace Peldaro.Procedural_Graphics
         public Microsoft.Xna.Framework.Graphics.Color baseColor;
 
         private GraphicsDevice _graphics;
-        public global::Peldaro.Tools.PrimitiveTextureBatch myPrimitiveBatch;
+        public PrimitiveTextureBatch myPrimitiveBatch;
 
         /// <summary>
         /// Position and Texture coordinates
@@ -140,7 +141,7 @@ namespace Peldaro.Procedural_Graphics
             // batch.
             this.shaderEffect = in_game.Content.Load<Effect>("PostProcess/SimpleTexture");
             this._graphics = in_game.GraphicsDevice;
-            this.myPrimitiveBatch = new global::Peldaro.Tools.PrimitiveTextureBatch(in_game, this.shaderEffect);
+            this.myPrimitiveBatch = new PrimitiveTextureBatch(in_game, this.shaderEffect);
         }
 
         public void SetPosition(Vector3 in_NewPosition)
